@@ -1,0 +1,376 @@
+// Stand-in for the Unity engine's built-in components and assets: colliders, rigidbody, renderers, meshes, materials,
+// camera, particles, audio, legacy animation, text assets. State only, no rendering or sound.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	#region Physics
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+
+	/// <summary>The only colliding shape: world centre TransformPoint(center), world radius radius * max abs lossyScale.</summary>
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		internal Vector3 worldCenter { get { return transform.TransformPoint(center); } }
+		internal float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
+		public override Bounds bounds { get { return new Bounds(worldCenter, Vector3.one * (2f * worldRadius)); } }
+	}
+
+	/// <summary>Holds its shape but never collides here.</summary>
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+
+	/// <summary>No simulation: MovePosition is applied in the next fixed step, velocities are only stored.</summary>
+	public class Rigidbody : Component
+	{
+		[NonSerialized] internal bool moving;
+		[NonSerialized] internal Vector3 moveTarget;
+		public void MovePosition(Vector3 position) { moving = true; moveTarget = position; }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+	}
+	#endregion
+
+	#region Rendering
+	public class Renderer : Component
+	{
+		Material _shared;
+		[NonSerialized] Material _instance;
+		public bool enabled { get; set; } = true;
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Material sharedMaterial { get { return _shared; } set { _shared = value; } }
+		/// <summary>The first get replaces the shared material by a copy owned by this renderer.</summary>
+		public Material material
+		{
+			get
+			{
+				if (_shared is object && !ReferenceEquals(_shared, _instance))
+				{
+					_instance = new Material(_shared);
+					_instance.name = _shared.name + " (Instance)";
+					_shared = _instance;
+				}
+				return _shared;
+			}
+			set { _shared = value; }
+		}
+		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+		public Material[] sharedMaterials { get { return new[] { _shared }; } set { _shared = value.Length > 0 ? value[0] : null; } }
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh { get; set; }
+		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	public sealed class Mesh : Object
+	{
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public int[] triangles { get; set; } = new int[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public Vector3[] normals { get; set; } = new Vector3[0];
+		public Color[] colors { get; set; } = new Color[0];
+		public Bounds bounds { get; set; }
+		public int vertexCount { get { return vertices.Length; } }
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; colors = new Color[0]; }
+		public void RecalculateNormals()
+		{
+			var n = new Vector3[vertices.Length];
+			for (int i = 0; i + 2 < triangles.Length; i += 3)
+			{
+				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
+				var f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
+				n[a] += f; n[b] += f; n[c] += f;
+			}
+			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+			normals = n;
+		}
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+			Vector3 min = vertices[0], max = vertices[0];
+			foreach (var v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
+			bounds = new Bounds((min + max) * 0.5f, max - min);
+		}
+	}
+
+	public class Material : Object
+	{
+		/// <summary>Legacy constructor from shader source: the shader takes the quoted name in it.</summary>
+		public Material(string contents)
+		{
+			int a = contents.IndexOf('"'), b = a < 0 ? -1 : contents.IndexOf('"', a + 1);
+			shader = new Shader { name = b > a ? contents.Substring(a + 1, b - a - 1) : "" };
+		}
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			name = source.name; shader = source.shader; color = source.color;
+			mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+		}
+		public Shader shader { get; set; }
+		public Color color { get; set; } = Color.white;
+		public Texture mainTexture { get; set; }
+		public Vector2 mainTextureOffset { get; set; }
+		public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
+		public bool SetPass(int pass) { return true; }
+	}
+
+	public sealed class Shader : Object
+	{
+		internal Shader() { }
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+	}
+
+	public sealed class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+	}
+
+	/// <summary>Real perspective/orthographic projection of screen, viewport and world points; scale is ignored.</summary>
+	public sealed class Camera : Behaviour
+	{
+		float _aspect = -1f;
+		public float fieldOfView { get; set; } = 60f;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float farClipPlane { get; set; } = 1000f;
+		public float depth { get; set; }
+		public Color backgroundColor { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public float aspect { get { return _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; } set { _aspect = value; } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
+
+		/// <summary>The first enabled active camera tagged MainCamera, else the first enabled active camera.</summary>
+		public static Camera main
+		{
+			get
+			{
+				Camera first = null;
+				foreach (var go in EngineLoop.all)
+				{
+					if (!go.activeInHierarchy) continue;
+					var c = go.GetComponent<Camera>();
+					if (c is null || !c.enabled) continue;
+					if (go.tag == "MainCamera") return c;
+					if (first is null) first = c;
+				}
+				return first;
+			}
+		}
+
+		// Camera-space offset of viewport point (x,y) at distance z along the view.
+		Vector3 Local(float vx, float vy, float z)
+		{
+			float h = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3((2f * vx - 1f) * h * aspect, (2f * vy - 1f) * h, z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 v) { return transform.position + transform.rotation * Local(v.x, v.y, v.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
+		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
+		public Vector3 WorldToViewportPoint(Vector3 w)
+		{
+			var l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+			float h = orthographic ? orthographicSize : l.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3((l.x / (h * aspect) + 1f) * 0.5f, (l.y / h + 1f) * 0.5f, l.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
+		/// <summary>From the near plane, through the point.</summary>
+		public Ray ViewportPointToRay(Vector3 v)
+		{
+			var near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+			return new Ray(near, orthographic ? transform.forward : near - transform.position);
+		}
+		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
+	}
+	#endregion
+
+	#region Particles and audio
+	/// <summary>State only; a non-looping system stops after duration + startLifetime (scaled time).</summary>
+	public sealed class ParticleSystem : Component
+	{
+		[NonSerialized] bool playing;
+		[NonSerialized] double startTime;
+		public bool loop { get; set; } = true;
+		public bool playOnAwake { get; set; } = true;
+		public float duration { get; set; } = 5f;
+		public float startLifetime { get; set; } = 5f;
+		public float startSize { get; set; } = 1f;
+		public float startSpeed { get; set; } = 5f;
+		public Color startColor { get; set; } = Color.white;
+		public float emissionRate { get; set; } = 10f;
+		public bool isPlaying
+		{
+			get { if (playing && !loop && Time.t - startTime >= duration + startLifetime) playing = false; return playing; }
+		}
+		public bool isStopped { get { return !isPlaying; } }
+		ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+		public void Play() { Play(true); }
+		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) { p.playing = true; p.startTime = Time.t; } }
+		public void Stop() { Stop(true); }
+		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) p.playing = false; }
+		public void Clear() { }
+		public void Clear(bool withChildren) { }
+		internal override void Awaken() { if (playOnAwake) Play(false); }
+	}
+
+	/// <summary>State only; a non-looping clip stops after clip.length / pitch seconds of real time.</summary>
+	public sealed class AudioSource : Behaviour
+	{
+		[NonSerialized] bool playing;
+		[NonSerialized] double startTime;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public bool isPlaying
+		{
+			get { if (playing && !loop && clip is object && Time.ut - startTime >= clip.length / Mathf.Abs(pitch)) playing = false; return playing; }
+		}
+		public void Play() { if (clip is null) return; playing = true; startTime = Time.ut; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		internal override void Awaken() { if (playOnAwake && enabled && clip is object) Play(); }
+	}
+
+	public sealed class AudioClip : Object
+	{
+		public float length { get; set; }
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+	#endregion
+
+	#region Legacy animation
+	public enum WrapMode
+	{
+		Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		public float length { get; set; }
+		public WrapMode wrapMode { get; set; }
+	}
+
+	/// <summary>Time runs in scaled time at speed while enabled; a non-looping state stops at its length.</summary>
+	public sealed class AnimationState
+	{
+		float baseTime, _speed = 1f;
+		double baseClock;
+		bool _enabled;
+		AnimationState() { }
+		internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; wrapMode = clip.wrapMode; }
+
+		public string name { get; set; }
+		public AnimationClip clip { get; private set; }
+		public WrapMode wrapMode { get; set; }
+		public float length { get { return clip is object ? clip.length : 0f; } }
+		public float speed { get { return _speed; } set { Rebase(); _speed = value; } }
+		public float time { get { return _enabled ? baseTime + (float)(Time.t - baseClock) * _speed : baseTime; } set { baseTime = value; baseClock = Time.t; } }
+		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+		public bool enabled { get { return _enabled; } set { Rebase(); _enabled = value; } }
+		void Rebase() { baseTime = time; baseClock = Time.t; }
+		internal bool running
+		{
+			get
+			{
+				if (!_enabled) return false;
+				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever) return true;
+				return _speed >= 0f ? time < length : time > 0f;
+			}
+		}
+	}
+
+	/// <summary>Records the playing state; Play/CrossFade switch at once.</summary>
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		List<AnimationState> states = new List<AnimationState>();
+		[NonSerialized] AnimationState current;
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+
+		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+		public AnimationClip GetClip(string name) { var s = this[name]; return s is null ? null : s.clip; }
+		public int GetClipCount() { return states.Count; }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			states.RemoveAll(s => s.name == newName);
+			var st = new AnimationState(clip, newName);
+			if (st.wrapMode == WrapMode.Default) st.wrapMode = wrapMode;
+			states.Add(st);
+		}
+		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
+		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+
+		public bool Play()
+		{
+			if (clip is null) return false;
+			if (this[clip.name] is null) AddClip(clip, clip.name);
+			return Play(clip.name);
+		}
+		public bool Play(string animation)
+		{
+			var s = this[animation];
+			if (s is null) return false;
+			if (current is object) current.enabled = false;
+			current = s;
+			s.time = 0f;
+			s.enabled = true;
+			return true;
+		}
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
+		public void Stop() { if (current is object) current.enabled = false; current = null; }
+		public void Stop(string name) { if (current is object && current.name == name) Stop(); }
+		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
+		public bool isPlaying { get { return current is object && current.running; } }
+		internal override void Awaken() { if (playAutomatically && clip is object) Play(); }
+	}
+	#endregion
+
+	public class TextAsset : Object
+	{
+		public string text { get; set; } = "";
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+	}
+}
