@@ -380,9 +380,9 @@ public class Ball_Base : MonoBehaviour_CustomBase, ISporeCollector
 	protected IBallInfluence iBallInfluence = null;
 
 
-	public void TryToPutUnderInfluence(InfluenceType newInfluenceType = InfluenceType.NONE, Action<Ball_Base> newInfluencedMove_Update = null, Transform transformToStickTo = null,IBallInfluence newBallInfluence = null)
+	public void TryToPutUnderInfluence(InfluenceType newInfluenceType = InfluenceType.NONE, Action<Ball_Base> newInfluencedMove_Update = null, Transform transformToStickTo = null,IBallInfluence influenceObject = null)
 	{
-		if(newBallInfluence != null && newInfluenceType != InfluenceType.NONE)
+		if(influenceObject != null && newInfluenceType != InfluenceType.NONE)
 		{
 			// A free ball takes any influence. An influenced ball can only be taken over by
 			// STICKY, and never from another STICKY, so the sticky capture has priority.
@@ -396,7 +396,7 @@ public class Ball_Base : MonoBehaviour_CustomBase, ISporeCollector
 				}
 				currentInfluence = newInfluenceType;
 				InfluencedMove = newInfluencedMove_Update;
-				iBallInfluence = newBallInfluence;
+				iBallInfluence = influenceObject;
 				
 				if(transformToStickTo != null)
 				{

@@ -2,12 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 
-public interface ISporeCollector
-{
-	void TakeSpores(int amount);
-}
-
-
 /// <summary>
 /// Brickfields mur champis floral :: possédant toutes les caractéristiques de brick, l’hexagone devient quand il reçoit  x spores monochromatiques
 /// un floral, se détourne fait apparaître une décoration très fleuri augmente le score de multiplicateur
