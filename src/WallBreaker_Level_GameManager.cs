@@ -315,11 +315,21 @@ public class WallBreaker_Level_GameManager : Balls_GameManager
 	}
 	
 	/// <summary>
-	/// Empty body: bonus points from bricks, golden elements and remaining time do not change any
-	/// score.
+	/// Adds increaseAmount x scoreMultiplier to the level score and the global score, and shows it.
+	/// Bonus points from bricks, golden elements and remaining time all pass here.
 	/// </summary>
 	protected void IncreaseScore(int increaseAmount, int scoreMultiplier = 1)
 	{
+		int addedScore = increaseAmount * scoreMultiplier;
+		levelCurrentScore += addedScore;
+		if(WallBreaker_LevelsManager.manager != null)
+		{
+			WallBreaker_LevelsManager.manager.IncreaseGlobalScore(addedScore);
+		}
+		if(WallBreaker_Level_GuiManager.manager != null)
+		{
+			WallBreaker_Level_GuiManager.manager.SetScoreDisplay(levelCurrentScore, addedScore, scoreMultiplier);
+		}
 	}
 	
 	public void GoldenElementHit(IGoldenElement goldenElement)

@@ -388,7 +388,9 @@ public class WallBreaker_Level_GuiManager : MonoBehaviour_CustomBase {
 
 	
 	public void SetObjectiveCount( int current, int total) {
-		
+		if ( objectiveLabel != null ) {
+			objectiveLabel.text = current.ToString() + "/" + total.ToString();
+		}
 	}
 	
 	protected void SetLivesCount( int current, int old = 0) {
@@ -493,6 +495,10 @@ public class WallBreaker_Level_GuiManager : MonoBehaviour_CustomBase {
 
 
 	public void SetGameTime( float gameTime ) {
+		if ( timeLabel != null ) {
+			int seconds = Mathf.FloorToInt(gameTime);
+			timeLabel.text = (seconds / 60).ToString() + ":" + (seconds % 60).ToString("00");
+		}
 	}
 
 	//----------------------------------------------------------------------------------------------

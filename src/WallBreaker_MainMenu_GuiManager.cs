@@ -556,6 +556,7 @@ public class WallBreaker_MainMenu_GuiManager : MonoBehaviour_CustomBase {
 	}
 	
 	public void LevelSelectionScreen_InAppLevelsButtonPressed () {
+		guiState = MainMenu_GUI_State.INAPP_LEVELS_SCREEN;
 	}
 	
 	public void LevelSelectionScreen_InAppLivesButtonPressed () {
