@@ -90,6 +90,11 @@ public static class Program
 				EngineLoop.ApplicationPause(false);
 				EngineLoop.Frame();
 				break;
+			case "network":
+				// The device's network: the title screen shows its web buttons only while one is reachable.
+				EngineLoop.internetReachability = words[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+				EngineLoop.Frame();
+				break;
 			case "show":
 				EngineLoop.Frame();
 				break;
@@ -98,7 +103,7 @@ public static class Program
 				Console.WriteLine("   (quit" + (EngineLoop.quitRequested ? ", quit requested" : string.Empty) + ")");
 				return false;
 			default:
-				Console.WriteLine("   unknown command; commands: click <Method> [arg], level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, wait <seconds>, pause, resume, show, quit");
+				Console.WriteLine("   unknown command; commands: click <Method> [arg], level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, wait <seconds>, pause, resume, network on|off, show, quit");
 				EngineLoop.Frame();
 				break;
 			}

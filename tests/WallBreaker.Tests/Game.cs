@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the start does (example/): a fresh world and save folder, the scenes registered,
+/// the main menu loaded; then typed commands, the same as a player's.
+/// </summary>
+public static class Game
+{
+	public static void Start(string scene = Scenes.MainMenu)
+	{
+		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "wallgame-test-" + Guid.NewGuid().ToString("N")));
+		EngineLoop.SetScreenSize(640, 960);
+		EngineLoop.onLog = null;
+		Scenes.Register();
+		EngineLoop.LoadScene(scene);
+		EngineLoop.Frame();
+	}
+
+	/// <summary>Runs one typed command of the start (click, level, key, drag, wait, pause, resume, show).</summary>
+	public static void Do(string command)
+	{
+		Program.Run(command.Split(' '));
+		EngineLoop.Frame();
+	}
+
+	public static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	public static void NoExceptions()
+	{
+		Assert.Empty(EngineLoop.exceptions);
+	}
+}
