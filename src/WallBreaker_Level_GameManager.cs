@@ -291,6 +291,7 @@ public class WallBreaker_Level_GameManager : Balls_GameManager
 
 	protected float levelCurrentTime;
 	protected int levelCurrentScore;
+	protected int levelGreenScore;
 	protected int numberOfGoldenElementsHit = 0;
 
 	protected int numberOfPointsHorizontaly;
@@ -411,9 +412,10 @@ public class WallBreaker_Level_GameManager : Balls_GameManager
 			WallBreaker_Level_GuiManager.manager.SetGreenRateDisplay(greenRate);
 		}
 		
-		// The score is absolute: 12.5% green gives 12500. Only the difference goes to the global
-		// score, so it never double counts.
-		int globalScoreDiff = Mathf.FloorToInt(greenRate * 1000) - levelCurrentScore;
+		// The green part of the score is absolute: 12.5% green gives 12500. Only its difference is
+		// added, to the level and the global score, so it never double counts nor undoes bonus points.
+		int globalScoreDiff = Mathf.FloorToInt(greenRate * 1000) - levelGreenScore;
+		levelGreenScore += globalScoreDiff;
 		levelCurrentScore += globalScoreDiff;
 		
 		if(WallBreaker_LevelsManager.manager != null)
