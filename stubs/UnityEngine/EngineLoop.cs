@@ -183,7 +183,15 @@ namespace UnityEngine
 			foreach (var go in all.ToArray())
 				if (go.activeInHierarchy)
 					foreach (var m in Scripts(go))
-						if (m.live && !m.started && !m.destroyed) { m.started = true; Call(m, "Start", null, false); }
+						if (m.live && !m.started && !m.destroyed && !DestroyDue(m)) { m.started = true; Call(m, "Start", null, false); }
+		}
+
+		/// <summary>A script whose destroy (its own or its GameObject's) is already due gets no Start, as in Unity.</summary>
+		static bool DestroyDue(MonoBehaviour m)
+		{
+			foreach (var d in destroys)
+				if (d.Value <= Time.t + 1e-9 && (ReferenceEquals(d.Key, m) || (d.Key is GameObject g && m.transform.IsChildOf(g.transform)))) return true;
+			return false;
 		}
 		#endregion
 
