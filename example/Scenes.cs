@@ -49,13 +49,10 @@ public static class Scenes
 		return Obj(name, parent, Vector3.zero);
 	}
 
-	/// <summary>AddComponent, with the serialized fields Unity never leaves null (lists, arrays,
-	/// strings, serializable classes) filled as a new component in the editor has them.</summary>
+	/// <summary>AddComponent: the engine gives it the serialized defaults (empty lists, arrays and strings).</summary>
 	public static T Add<T>(GameObject go) where T : Component
 	{
-		T component = go.AddComponent<T>();
-		FillSerializedDefaults(component, 0);
-		return component;
+		return go.AddComponent<T>();
 	}
 
 	static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -64,41 +61,10 @@ public static class Scenes
 		{
 			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsNotSerialized && !field.IsInitOnly)
+				if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsInitOnly)
 				{
 					yield return field;
 				}
-			}
-		}
-	}
-
-	static void FillSerializedDefaults(object target, int depth)
-	{
-		foreach (FieldInfo field in SerializedFields(target.GetType()))
-		{
-			Type type = field.FieldType;
-			if (field.GetValue(target) != null || depth > 3)
-			{
-				continue;
-			}
-			if (type == typeof(string))
-			{
-				field.SetValue(target, string.Empty);
-			}
-			else if (type.IsArray && type.GetArrayRank() == 1)
-			{
-				field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-			}
-			else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				field.SetValue(target, Activator.CreateInstance(type));
-			}
-			else if (type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
-				&& (type.IsSerializable || type == typeof(AnimationCurve)) && type.GetConstructor(Type.EmptyTypes) != null)
-			{
-				object value = Activator.CreateInstance(type);
-				FillSerializedDefaults(value, depth + 1);
-				field.SetValue(target, value);
 			}
 		}
 	}
