@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,9 +12,21 @@ using Xunit;
 /// </summary>
 public static class Game
 {
-	public static void Start(string scene = Scenes.MainMenu)
+	/// <summary>A new launch: the game's static fields cleared, a new (or the given) save folder.</summary>
+	public static void Start(string scene = Scenes.MainMenu, string savePath = null)
 	{
-		EngineLoop.Reset(Path.Combine(Path.GetTempPath(), "wallgame-test-" + Guid.NewGuid().ToString("N")));
+		foreach (Type type in typeof(WallBreaker_LevelsManager).Assembly.GetTypes())
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters)
+				{
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+			}
+		}
+		NonConsumableProductsManager.ResetForTest();
+		EngineLoop.Reset(savePath ?? Path.Combine(Path.GetTempPath(), "wallgame-test-" + Guid.NewGuid().ToString("N")));
 		EngineLoop.SetScreenSize(640, 960);
 		EngineLoop.onLog = null;
 		Scenes.Register();
