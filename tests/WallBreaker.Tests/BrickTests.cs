@@ -70,7 +70,10 @@ public class BrickTests
 	{
 		Play(1);
 		Brick_Breakable brick = Brick<Brick_Breakable>();
+		Brick_Base hitReported = null;
+		WallBreaker_Level_GameManager.manager.bricksManager.onBrickSuccessfullyCollideWithBall += (b, ball) => hitReported = b;
 		Hit(brick, Ball());
+		Assert.Same(brick, hitReported);
 		Assert.True(brick.HasDisappeared());
 		Assert.False(brick.normalStateGraphics.GetComponent<Renderer>().enabled);
 		Assert.True(Vector3.Dot(Ball().velocityDirection, Inward(brick)) > 0f);
