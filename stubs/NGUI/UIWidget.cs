@@ -13,5 +13,4 @@ public class UIWidget : MonoBehaviour
 	}
 
 	public GameObject cachedGameObject { get { return gameObject; } }
-	public Transform cachedTransform { get { return transform; } }
 }

@@ -7,8 +7,6 @@ public class StoreKitCustomManager : MonoBehaviour
 	/// <summary>A product of the store; its price is never known here.</summary>
 	public class PRODUCT
 	{
-		public string code;
-
 		public string GetPrice() { return ""; }
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's built-in components and assets: colliders, rigidbody, renderers, meshes, materials,
 // camera, particles, audio, legacy animation, text assets. State only, no rendering or sound.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +11,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 
 	/// <summary>The only colliding shape: world centre TransformPoint(center), world radius radius * max abs lossyScale.</summary>
@@ -22,30 +20,21 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		internal Vector3 worldCenter { get { return transform.TransformPoint(center); } }
 		internal float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); } }
-		public override Bounds bounds { get { return new Bounds(worldCenter, Vector3.one * (2f * worldRadius)); } }
 	}
 
-	/// <summary>Holds its shape but never collides here.</summary>
+	/// <summary>Never collides here.</summary>
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
 	}
 
-	/// <summary>No simulation: MovePosition is applied in the next fixed step, velocities are only stored.</summary>
+	/// <summary>No simulation: MovePosition is applied in the next fixed step.</summary>
 	public class Rigidbody : Component
 	{
 		[NonSerialized] internal bool moving;
 		[NonSerialized] internal Vector3 moveTarget;
 		public void MovePosition(Vector3 position) { moving = true; moveTarget = position; }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public float mass { get; set; } = 1f;
-		public float drag { get; set; }
 	}
 	#endregion
 
@@ -55,7 +44,6 @@ namespace UnityEngine
 		Material _shared;
 		[NonSerialized] Material _instance;
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return _shared; } set { _shared = value; } }
 		/// <summary>The first get replaces the shared material by a copy owned by this renderer.</summary>
 		public Material material
@@ -72,8 +60,6 @@ namespace UnityEngine
 			}
 			set { _shared = value; }
 		}
-		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new[] { _shared }; } set { _shared = value.Length > 0 ? value[0] : null; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -126,14 +112,10 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
-			name = source.name; shader = source.shader; color = source.color;
-			mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+			name = source.name; shader = source.shader; mainTextureOffset = source.mainTextureOffset;
 		}
 		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
 		public bool SetPass(int pass) { return true; }
 	}
 
@@ -143,30 +125,14 @@ namespace UnityEngine
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
-
-	public sealed class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
-
 	/// <summary>Real perspective/orthographic projection of screen, viewport and world points; scale is ignored.</summary>
 	public sealed class Camera : Behaviour
 	{
-		float _aspect = -1f;
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public Color backgroundColor { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public float aspect { get { return _aspect > 0f ? _aspect : (float)Screen.width / Screen.height; } set { _aspect = value; } }
+		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 
@@ -195,16 +161,7 @@ namespace UnityEngine
 			return new Vector3((2f * vx - 1f) * h * aspect, (2f * vy - 1f) * h, z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v) { return transform.position + transform.rotation * Local(v.x, v.y, v.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
-		public Vector3 WorldToViewportPoint(Vector3 w)
-		{
-			var l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-			float h = orthographic ? orthographicSize : l.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector3((l.x / (h * aspect) + 1f) * 0.5f, (l.y / h + 1f) * 0.5f, l.z);
-		}
-		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
 		/// <summary>From the near plane, through the point.</summary>
 		public Ray ViewportPointToRay(Vector3 v)
 		{
@@ -216,32 +173,14 @@ namespace UnityEngine
 	#endregion
 
 	#region Particles and audio
-	/// <summary>State only; a non-looping system stops after duration + startLifetime (scaled time).</summary>
+	/// <summary>No particles here: Play and Stop change nothing that can be read.</summary>
 	public sealed class ParticleSystem : Component
 	{
-		[NonSerialized] bool playing;
-		[NonSerialized] double startTime;
-		public bool loop { get; set; } = true;
-		public bool playOnAwake { get; set; } = true;
-		public float duration { get; set; } = 5f;
-		public float startLifetime { get; set; } = 5f;
-		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 5f;
-		public Color startColor { get; set; } = Color.white;
 		public float emissionRate { get; set; } = 10f;
-		public bool isPlaying
-		{
-			get { if (playing && !loop && Time.t - startTime >= duration + startLifetime) playing = false; return playing; }
-		}
-		public bool isStopped { get { return !isPlaying; } }
-		ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) { p.playing = true; p.startTime = Time.t; } }
+		public void Play(bool withChildren) { }
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) p.playing = false; }
-		public void Clear() { }
-		public void Clear(bool withChildren) { }
-		internal override void Awaken() { if (playOnAwake) Play(false); }
+		public void Stop(bool withChildren) { }
 	}
 
 	/// <summary>State only; a non-looping clip stops after clip.length / pitch seconds of real time.</summary>
@@ -253,7 +192,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying
 		{
@@ -261,9 +199,6 @@ namespace UnityEngine
 		}
 		public void Play() { if (clip is null) return; playing = true; startTime = Time.ut; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		internal override void Awaken() { if (playOnAwake && enabled && clip is object) Play(); }
 	}
 
@@ -272,23 +207,17 @@ namespace UnityEngine
 		public float length { get; set; }
 	}
 
-	public sealed class AudioListener : Behaviour
-	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
-	}
 	#endregion
 
 	#region Legacy animation
 	public enum WrapMode
 	{
-		Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8
+		Default = 0, Loop = 2, PingPong = 4, ClampForever = 8
 	}
 
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	/// <summary>Time runs in scaled time at speed while enabled; a non-looping state stops at its length.</summary>
@@ -297,8 +226,7 @@ namespace UnityEngine
 		float baseTime, _speed = 1f;
 		double baseClock;
 		bool _enabled;
-		AnimationState() { }
-		internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; wrapMode = clip.wrapMode; }
+		internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; }
 
 		public string name { get; set; }
 		public AnimationClip clip { get; private set; }
@@ -306,7 +234,6 @@ namespace UnityEngine
 		public float length { get { return clip is object ? clip.length : 0f; } }
 		public float speed { get { return _speed; } set { Rebase(); _speed = value; } }
 		public float time { get { return _enabled ? baseTime + (float)(Time.t - baseClock) * _speed : baseTime; } set { baseTime = value; baseClock = Time.t; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public bool enabled { get { return _enabled; } set { Rebase(); _enabled = value; } }
 		void Rebase() { baseTime = time; baseClock = Time.t; }
 		internal bool running
@@ -321,7 +248,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Records the playing state; Play/CrossFade switch at once.</summary>
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		List<AnimationState> states = new List<AnimationState>();
 		[NonSerialized] AnimationState current;
@@ -331,7 +258,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s is null ? null : s.clip; }
-		public int GetClipCount() { return states.Count; }
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			states.RemoveAll(s => s.name == newName);
@@ -339,8 +265,6 @@ namespace UnityEngine
 			if (st.wrapMode == WrapMode.Default) st.wrapMode = wrapMode;
 			states.Add(st);
 		}
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		public bool Play()
 		{
@@ -360,8 +284,6 @@ namespace UnityEngine
 		}
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Stop() { if (current is object) current.enabled = false; current = null; }
-		public void Stop(string name) { if (current is object && current.name == name) Stop(); }
 		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
 		public bool isPlaying { get { return current is object && current.running; } }
 		internal override void Awaken() { if (playAutomatically && clip is object) Play(); }
@@ -370,7 +292,5 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public string text { get; set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 }

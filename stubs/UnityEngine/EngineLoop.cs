@@ -54,8 +54,8 @@ namespace UnityEngine
 			routines.Clear(); invokes.Clear(); contacts.Clear(); deferWake = 0; inFixedStep = false; fixedAccumulator = 0;
 			logs.Clear(); exceptions.Clear(); guiDrawn.Clear(); glDrawn.Clear(); openedURLs.Clear(); quitRequested = false;
 			Time.t = Time.ut = 0; Time.dt = Time.udt = 0; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; frameTime = 1f / 30f;
-			Input.mouse = Vector3.zero; Input.mouseHeld = Input.mousePrev = Input.mouseDown = Input.mouseUp = false;
-			Input.keys.Clear(); Input.keysPrev.Clear(); Input.EndFrame(); Input.touchList = new Touch[0]; Input.deviceOrientation = DeviceOrientation.Unknown;
+			Input.mouse = Vector3.zero; Input.mouseHeld = Input.mousePrev = Input.mouseDown = false;
+			Input.keys.Clear(); Input.EndFrame(); Input.touchList = new Touch[0]; Input.deviceOrientation = DeviceOrientation.Unknown;
 			Screen.width = 1024; Screen.height = 768; Screen.orientation = ScreenOrientation.Portrait; Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			Screen.autorotateToPortrait = Screen.autorotateToPortraitUpsideDown = Screen.autorotateToLandscapeLeft = Screen.autorotateToLandscapeRight = true;
 			Application.loadedLevelName = ""; Application.loadedLevel = 0;
@@ -236,7 +236,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var r = new Coroutine { owner = owner, methodName = methodName, root = routine };
+			var r = new Coroutine { owner = owner, methodName = methodName };
 			r.stack.Push(routine);
 			routines.Add(r);
 			Step(r);

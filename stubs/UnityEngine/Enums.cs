@@ -10,26 +10,23 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3
+		Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
 		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
 		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-		Delete = 127,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
-		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		Menu = 319,
 		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
 	}
 
 	public enum NetworkReachability
 	{
-		NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2
+		NotReachable = 0, ReachableViaLocalAreaNetwork = 2
 	}
 
 	public enum SystemLanguage
@@ -43,13 +40,13 @@ namespace UnityEngine
 
 	public enum Space
 	{
-		World = 0, Self = 1
+		Self = 1
 	}
 
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13
+		HideAndDontSave = 13
 	}
 
 	public static class SleepTimeout
@@ -58,23 +55,8 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public enum TouchPhase
-	{
-		Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4
-	}
-
 	public enum SendMessageOptions
 	{
 		RequireReceiver = 0, DontRequireReceiver = 1
-	}
-
-	public enum LogType
-	{
-		Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
 	}
 }

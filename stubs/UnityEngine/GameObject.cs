@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal bool keepOnLoad;
 		bool _active = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -18,16 +17,10 @@ namespace UnityEngine
 			Attach(transform);
 			EngineLoop.all.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		#region Active state
 		public bool activeSelf { get { return _active; } }
@@ -57,7 +50,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default(T); }
-		public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { var a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); Collect(this, includeInactive, l); return l.ToArray(); }
@@ -86,7 +78,5 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public static GameObject Find(string name) { return EngineLoop.all.Find(g => g.name == name && g.activeInHierarchy); }
-		public static GameObject FindWithTag(string tag) { return EngineLoop.all.Find(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineLoop.all.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 }

@@ -34,14 +34,12 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Instantiate(Object original) { return Serializer.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Serializer.Instantiate(original, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Serializer.Instantiate(original, false, Vector3.zero, Quaternion.identity); }
 
 		/// <summary>Takes effect at the end of the frame (after t seconds of scaled time).</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) EngineLoop.destroys.Add(new KeyValuePair<Object, double>(obj, Time.t + t)); }
-		public static void DestroyImmediate(Object obj) { if (obj) EngineLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target is Component c ? c.gameObject : null);

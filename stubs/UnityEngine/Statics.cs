@@ -16,7 +16,6 @@ namespace UnityEngine
 		/// <summary>The fixed step inside FixedUpdate; 0 while timeScale is 0.</summary>
 		public static float deltaTime { get { return EngineLoop.inFixedStep ? fixedDeltaTime : dt; } }
 		public static float unscaledDeltaTime { get { return udt; } }
-		public static float unscaledTime { get { return (float)ut; } }
 		public static float realtimeSinceStartup { get { return (float)ut; } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
@@ -27,48 +26,35 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
-	/// <summary>Set by the host (EngineLoop.SetMouse/SetKey/SetTouches...); Down/Up hold for one frame.</summary>
+	/// <summary>Set by the host (EngineLoop.SetMouse/SetKey/SetTouches...); GetMouseButtonDown holds for one frame.</summary>
 	public static class Input
 	{
 		internal static Vector3 mouse;
-		internal static bool mouseHeld, mousePrev, mouseDown, mouseUp;
-		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		internal static bool mouseHeld, mousePrev, mouseDown;
+		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static DeviceOrientation deviceOrientation { get; internal set; }
-		public static bool multiTouchEnabled { get; set; } = true;
 
 		internal static void BeginFrame()
 		{
-			mouseDown = mouseHeld && !mousePrev; mouseUp = !mouseHeld && mousePrev; mousePrev = mouseHeld;
-			keysDown = new HashSet<KeyCode>(keys); keysDown.ExceptWith(keysPrev);
-			keysUp = new HashSet<KeyCode>(keysPrev); keysUp.ExceptWith(keys);
-			keysPrev = new HashSet<KeyCode>(keys);
+			mouseDown = mouseHeld && !mousePrev; mousePrev = mouseHeld;
 		}
-		internal static void EndFrame() { mouseDown = mouseUp = false; keysDown.Clear(); keysUp.Clear(); }
+		internal static void EndFrame() { mouseDown = false; }
 	}
 
 	public static class Screen
 	{
 		public static int width { get; internal set; } = 1024;
 		public static int height { get; internal set; } = 768;
-		public static float dpi { get; internal set; } = 160f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static bool autorotateToPortrait { get; set; } = true;
 		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
@@ -82,13 +68,10 @@ namespace UnityEngine
 	{
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { EngineLoop.AddLog("Log: " + Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { EngineLoop.AddLog("Warning: " + Text(message)); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { EngineLoop.AddLog("Error: " + Text(message)); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { LogError(exception); }
-		public static void LogException(Exception exception, Object context) { LogError(exception); }
 	}
 
 	/// <summary>In memory; loaded lazily from PlayerPrefs.txt in Application.persistentDataPath, written back by Save().</summary>
@@ -133,7 +116,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
 		public static void SetInt(string key, int value) { Data[key] = value; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
 		public static void SetFloat(string key, float value) { Data[key] = value; }
 		public static string GetString(string key) { return GetString(key, ""); }
@@ -159,10 +141,8 @@ namespace UnityEngine
 	{
 		/// <summary>Takes effect at the end of the current frame.</summary>
 		public static void LoadLevel(string name) { EngineLoop.pendingLoad = name; }
-		public static void LoadLevel(int index) { LoadLevel(index >= 0 && index < EngineLoop.sceneNames.Count ? EngineLoop.sceneNames[index] : "#" + index); }
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; }
-		public static int levelCount { get { return EngineLoop.sceneNames.Count; } }
 		/// <summary>EngineLoop.persistentDataPath, else a folder "persistentData" under the working directory; created on demand.</summary>
 		public static string persistentDataPath
 		{
@@ -175,9 +155,6 @@ namespace UnityEngine
 		}
 		public static NetworkReachability internetReachability { get { return EngineLoop.internetReachability; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; } = -1;
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); EngineLoop.openedURLs.Add(url); }
 		public static void Quit() { Debug.Log("Application.Quit"); EngineLoop.quitRequested = true; }
 	}
@@ -185,7 +162,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return "0000000000000000000000000000000000standin"; } }
-		public static string deviceModel { get { return "Stand-in device"; } }
 	}
 
 	public static class Handheld
@@ -196,13 +172,12 @@ namespace UnityEngine
 	/// <summary>Records each call into EngineLoop.glDrawn.</summary>
 	public static class GL
 	{
-		public const int LINES = 1, TRIANGLES = 4, QUADS = 7;
+		public const int LINES = 1, TRIANGLES = 4;
 		static void Add(string s) { EngineLoop.glDrawn.Add(s); }
 		public static void Begin(int mode) { Add("Begin " + mode); }
 		public static void End() { Add("End"); }
 		public static void Color(Color c) { Add("Color " + c); }
 		public static void Vertex3(float x, float y, float z) { Add("Vertex " + new Vector3(x, y, z)); }
-		public static void Vertex(Vector3 v) { Add("Vertex " + v); }
 		public static void PushMatrix() { Add("PushMatrix"); }
 		public static void PopMatrix() { Add("PopMatrix"); }
 		public static void LoadOrtho() { Add("LoadOrtho"); }

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Transform: local pose stored, world pose computed through the parents.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -15,7 +14,6 @@ namespace UnityEngine
 		#region Hierarchy
 		/// <summary>Setting it keeps the world pose.</summary>
 		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			Vector3 pos = position, scale = lossyScale;
@@ -34,24 +32,13 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-		public Transform root { get { var t = this; while (t._parent is object) t = t._parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		/// <summary>A child by name, or a path of names separated by '/'.</summary>
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (var part in name.Split('/')) { t = t.children.Find(c => c.name == part); if (t is null) return null; }
-			return t;
-		}
-		public Transform FindChild(string name) { return Find(name); }
 		public bool IsChildOf(Transform p) { for (var t = this; t is object; t = t._parent) if (ReferenceEquals(t, p)) return true; return false; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		#endregion
 
 		#region Pose
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 position
 		{
@@ -69,17 +56,15 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return Wrap(lr.eulerAngles); } set { lr = Quaternion.Euler(value); } }
 		static Vector3 Wrap(Vector3 e) { return new Vector3(Mathf.Repeat(e.x, 360f) % 360f, Mathf.Repeat(e.y, 360f) % 360f, Mathf.Repeat(e.z, 360f) % 360f); }
 
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		#endregion
 
 		#region Movement
 		/// <summary>Space.Self moves along the object's rotation (not scaled).</summary>
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 
 		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 		public void Rotate(Vector3 eulers, Space relativeTo)
@@ -87,8 +72,6 @@ namespace UnityEngine
 			var q = Quaternion.Euler(eulers);
 			if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
 		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
 		{
@@ -101,14 +84,6 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			var d = worldPosition - position;
-			if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp);
-		}
 		#endregion
 
 		#region Conversions
@@ -117,21 +92,16 @@ namespace UnityEngine
 			var v = lr * Vector3.Scale(ls, p) + lp;
 			return _parent is null ? v : _parent.TransformPoint(v);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		/// <summary>Full inverse of position, rotation and scale.</summary>
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var v = Quaternion.Inverse(lr) * ((_parent is null ? p : _parent.InverseTransformPoint(p)) - lp);
 			return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 		}
-		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		/// <summary>Rotation only.</summary>
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 		#endregion
 	}
 }

@@ -25,7 +25,6 @@ public static class Game
 				}
 			}
 		}
-		NonConsumableProductsManager.ResetForTest();
 		EngineLoop.Reset(savePath ?? Path.Combine(Path.GetTempPath(), "wallgame-test-" + Guid.NewGuid().ToString("N")));
 		EngineLoop.SetScreenSize(640, 960);
 		EngineLoop.onLog = null;
