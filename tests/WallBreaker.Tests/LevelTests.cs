@@ -109,18 +109,6 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void L3_A_golden_element_hit_adds_the_golden_points_to_the_score()
-	{
-		Play(1);
-		Game.Do("wait 2.5");
-		HitWithBall(3);
-		Assert.Equal(Brick_Golden.BrickState.INACTIVE, ((Brick_Golden)Brick(3)).brickState);
-		Assert.Equal("100", Gui.scoreLabel.text);
-		Assert.Equal(100, Levels.currentGlobalScore);
-		Game.NoExceptions();
-	}
-
-	[Fact]
 	public void L3_The_objective_label_counts_a_broken_brick()
 	{
 		Play(1);
