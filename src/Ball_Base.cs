@@ -774,49 +774,8 @@ public class Ball_Base : MonoBehaviour_CustomBase, ISporeCollector
 		if(currentSporeLayerIndex>=0)
 		{
 			currentSporeLayerIndex --;
-			Vector3 myPosition = _transform.position;
-			// Squared distances are compared to avoid a square root per brick. Each collector in
-			// range gains exactly one layer, whatever the radius.
-			float sqrMagnitude = spreadRadius*spreadRadius;
-			for(int i=0;i<WallBreaker_Level_GameManager.manager.bricksManager.bricksPaths.Count;i++)
-			{
-				BricksManager_BricksPath path = WallBreaker_Level_GameManager.manager.bricksManager.bricksPaths[i];
-				for(int j=0;j<path.bricksCount;j++)
-				{
-					Brick_Base brick = path.GetBrick(j);
-
-					if(brick is ISporeCollector)
-					{
-						if( (brick._transform.position - myPosition).sqrMagnitude <= sqrMagnitude )
-						{
-							ISporeCollector sporeCollector = (brick as ISporeCollector);
-							sporeCollector.TakeSpores(1);
-						}
-					}
-				}
-			}
-
-			for(int i=0;i<WallBreaker_Level_GameManager.manager.bricksManager.levelElements.Count;i++)
-			{
-				LevelElement levelElement = WallBreaker_Level_GameManager.manager.bricksManager.levelElements[i];
-				if(levelElement is ISporeCollector)
-				{
-					if( (levelElement._transform.position - myPosition).sqrMagnitude <= sqrMagnitude )
-					{
-						ISporeCollector sporeCollector = (levelElement as ISporeCollector);
-						sporeCollector.TakeSpores(1);
-					}
-				}
-			}
-
-			if(sporeSpreadPrefab != null)
-			{
-				GameObject go = Instantiate(sporeSpreadPrefab,myPosition,Quaternion.identity) as GameObject;
-				AutoDestructibleParticleCustomSystem autoDestructible = go.GetComponent<AutoDestructibleParticleCustomSystem>();
-				autoDestructible.Init(string.Empty);
-				autoDestructible.SetParticleShapeScale(spreadRadius);
-				autoDestructible.Activate();
-			}
+			// Each collector in range gains exactly one layer, whatever the radius.
+			WallBreaker_Level_GameManager.manager.bricksManager.SpreadSpores(_transform.position, spreadRadius, 1, sporeSpreadPrefab);
 		}
 	}
 

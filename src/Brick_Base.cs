@@ -210,38 +210,7 @@ public class Brick_Base : LevelElement, SmoothPath.IElementOnPath
 	/// </summary>
 	public void SpreadSpores(float sporeSpreadRadius, int sporeLayerIncreaseValue)
 	{
-		Vector3 myPosition = _transform.position;
-		float sqrMagnitude = sporeSpreadRadius*sporeSpreadRadius;
-		for(int i=0;i<bricksManager.bricksPaths.Count;i++)
-		{
-			BricksManager_BricksPath path = bricksManager.bricksPaths[i];
-			for(int j=0;j<path.bricksCount;j++)
-			{
-				Brick_Base brick = path.GetBrick(j);
-				if(brick is ISporeCollector && (brick._transform.position - myPosition).sqrMagnitude <= sqrMagnitude)
-				{
-					(brick as ISporeCollector).TakeSpores(sporeLayerIncreaseValue);
-				}
-			}
-		}
-
-		for(int i=0;i<bricksManager.levelElements.Count;i++)
-		{
-			LevelElement levelElement = bricksManager.levelElements[i];
-			if(levelElement is ISporeCollector && (levelElement._transform.position - myPosition).sqrMagnitude <= sqrMagnitude)
-			{
-				(levelElement as ISporeCollector).TakeSpores(sporeLayerIncreaseValue);
-			}
-		}
-
-		if(sporeSpreadPrefab != null)
-		{
-			GameObject go = Instantiate(sporeSpreadPrefab,myPosition,Quaternion.identity) as GameObject;
-			AutoDestructibleParticleCustomSystem autoDestructible = go.GetComponent<AutoDestructibleParticleCustomSystem>();
-			autoDestructible.Init(string.Empty);
-			autoDestructible.SetParticleShapeScale(sporeSpreadRadius);
-			autoDestructible.Activate();
-		}
+		bricksManager.SpreadSpores(_transform.position, sporeSpreadRadius, sporeLayerIncreaseValue, sporeSpreadPrefab);
 	}
 
 	#endregion

@@ -181,4 +181,48 @@ public class BricksManager : MonoBehaviour_CustomBase
 		}
 	}
 	#endregion Update
+
+	#region Spores
+
+	/// <summary>
+	/// Gives sporeLayerIncreaseValue spores to every spore collector, brick or level element, within
+	/// sporeSpreadRadius of origin, and shows sporeSpreadPrefab there when set. Balls and sporadic
+	/// bricks spread through it.
+	/// </summary>
+	public void SpreadSpores(Vector3 origin, float sporeSpreadRadius, int sporeLayerIncreaseValue, GameObject sporeSpreadPrefab)
+	{
+		// Squared distances are compared to avoid a square root per brick.
+		float sqrRadius = sporeSpreadRadius * sporeSpreadRadius;
+		for(int i = 0; i < bricksPaths.Count; i++)
+		{
+			BricksManager_BricksPath path = bricksPaths[i];
+			for(int j = 0; j < path.bricksCount; j++)
+			{
+				Brick_Base brick = path.GetBrick(j);
+				if(brick is ISporeCollector && (brick._transform.position - origin).sqrMagnitude <= sqrRadius)
+				{
+					(brick as ISporeCollector).TakeSpores(sporeLayerIncreaseValue);
+				}
+			}
+		}
+
+		for(int i = 0; i < levelElements.Count; i++)
+		{
+			LevelElement levelElement = levelElements[i];
+			if(levelElement is ISporeCollector && (levelElement._transform.position - origin).sqrMagnitude <= sqrRadius)
+			{
+				(levelElement as ISporeCollector).TakeSpores(sporeLayerIncreaseValue);
+			}
+		}
+
+		if(sporeSpreadPrefab != null)
+		{
+			GameObject go = Instantiate(sporeSpreadPrefab, origin, Quaternion.identity) as GameObject;
+			AutoDestructibleParticleCustomSystem autoDestructible = go.GetComponent<AutoDestructibleParticleCustomSystem>();
+			autoDestructible.Init(string.Empty);
+			autoDestructible.SetParticleShapeScale(sporeSpreadRadius);
+			autoDestructible.Activate();
+		}
+	}
+	#endregion Spores
 }
