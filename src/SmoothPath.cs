@@ -163,6 +163,24 @@ public class SmoothPath : MonoBehaviour_CustomBase
 		return controlPoints[Mathf.Clamp(index, 0, count - 1)];
 	}
 
+	/// <summary>
+	/// The segment holding a curve parameter (segment index plus the fraction t within it), as the
+	/// coefficients of its Catmull-Rom polynomial: point(t) = 0.5 (a + b t + c t^2 + d t^3).
+	/// </summary>
+	protected float GetSegment(float parameter, out Vector3 a, out Vector3 b, out Vector3 c, out Vector3 d)
+	{
+		int segment = Mathf.Min(Mathf.FloorToInt(parameter), segmentsCount - 1);
+		Vector3 p0 = GetControlPoint(segment - 1);
+		Vector3 p1 = GetControlPoint(segment);
+		Vector3 p2 = GetControlPoint(segment + 1);
+		Vector3 p3 = GetControlPoint(segment + 2);
+		a = 2f * p1;
+		b = p2 - p0;
+		c = 2f * p0 - 5f * p1 + 4f * p2 - p3;
+		d = 3f * p1 - p0 - 3f * p2 + p3;
+		return parameter - segment;
+	}
+
 	/// <summary>Point at a curve parameter: segment index plus the fraction within it.</summary>
 	protected Vector3 GetCurvePoint(float parameter)
 	{
@@ -171,17 +189,9 @@ public class SmoothPath : MonoBehaviour_CustomBase
 			return controlPoints.Count == 1 ? controlPoints[0] : Vector3.zero;
 		}
 
-		int segment = Mathf.Min(Mathf.FloorToInt(parameter), segmentsCount - 1);
-		float t = parameter - segment;
-		Vector3 p0 = GetControlPoint(segment - 1);
-		Vector3 p1 = GetControlPoint(segment);
-		Vector3 p2 = GetControlPoint(segment + 1);
-		Vector3 p3 = GetControlPoint(segment + 2);
-
-		return 0.5f * (2f * p1
-			+ (p2 - p0) * t
-			+ (2f * p0 - 5f * p1 + 4f * p2 - p3) * (t * t)
-			+ (3f * p1 - p0 - 3f * p2 + p3) * (t * t * t));
+		Vector3 a, b, c, d;
+		float t = GetSegment(parameter, out a, out b, out c, out d);
+		return 0.5f * (a + b * t + c * (t * t) + d * (t * t * t));
 	}
 
 	protected Vector3 GetCurveDerivative(float parameter)
@@ -191,16 +201,9 @@ public class SmoothPath : MonoBehaviour_CustomBase
 			return Vector3.right;
 		}
 
-		int segment = Mathf.Min(Mathf.FloorToInt(parameter), segmentsCount - 1);
-		float t = parameter - segment;
-		Vector3 p0 = GetControlPoint(segment - 1);
-		Vector3 p1 = GetControlPoint(segment);
-		Vector3 p2 = GetControlPoint(segment + 1);
-		Vector3 p3 = GetControlPoint(segment + 2);
-
-		return 0.5f * ((p2 - p0)
-			+ (2f * p0 - 5f * p1 + 4f * p2 - p3) * (2f * t)
-			+ (3f * p1 - p0 - 3f * p2 + p3) * (3f * t * t));
+		Vector3 a, b, c, d;
+		float t = GetSegment(parameter, out a, out b, out c, out d);
+		return 0.5f * (b + c * (2f * t) + d * (3f * t * t));
 	}
 	#endregion Catmull-Rom
 }
