@@ -8,8 +8,15 @@ public class AdManager : MonoBehaviour
 	public string applicationNameOnServer = "";
 	public string applicationVersionOnServer = "";
 
+	/// <summary>The first one is kept across scenes, as the levels manager is; a later copy removes itself.</summary>
 	void Awake()
 	{
+		if (manager != null)
+		{
+			Destroy(this);
+			return;
+		}
 		manager = this;
+		DontDestroyOnLoad(gameObject);
 	}
 }

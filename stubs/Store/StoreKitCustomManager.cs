@@ -15,9 +15,16 @@ public class StoreKitCustomManager : MonoBehaviour
 	/// <summary>Raised with (product code, quantity) when a purchase succeeds: never here, except from a test.</summary>
 	public event Action<string, int> onSuccessfulPurchaseEvent;
 
+	/// <summary>The first one is kept across scenes, as the levels manager is; a later copy removes itself.</summary>
 	void Awake()
 	{
+		if (manager != null)
+		{
+			Destroy(this);
+			return;
+		}
 		manager = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public void StartPurchasing(string productCode)

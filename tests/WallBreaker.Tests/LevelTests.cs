@@ -173,6 +173,13 @@ public class LevelTests
 		Game.Do("wait 4");
 		Game.Do("click LevelFailScreen_TerminateButtonPressed");
 		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
+		// Back in the level from the second menu load: the shop's buy still reaches the store, which answers unpaid.
+		Levels.LoadLevel(2, true);
+		Game.Do("wait 6");
+		Game.Do("click LevelFailScreen_InAppButtonPressed");
+		Game.Do("click InAppScreen_BuyLivesButtonPressed");
+		Assert.Contains(EngineLoop.logs, line => line.Contains(Gui.pack6LivesInAppCode + " not completed"));
+		Assert.Equal(2, Levels.lives);
 		Game.NoExceptions();
 	}
 
