@@ -10,7 +10,7 @@ public static class ScreenPrinter
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
 	/// <summary>The scene, its GUI state and shown screens, visible labels, sprites and buttons,
-	/// lives and scores, and in a level the game state, balls and bricks.</summary>
+	/// lives and scores, the music, and in a level the game state, balls and bricks.</summary>
 	public static string Print()
 	{
 		StringBuilder text = new StringBuilder();
@@ -35,6 +35,12 @@ public static class ScreenPrinter
 		if (levels != null)
 		{
 			text.AppendLine("   lives " + levels.lives + " | global score " + levels.currentGlobalScore + " | best global score " + levels.bestGlobalScore);
+		}
+
+		if (MainMusicManager.manager != null && MainMusicManager.manager.audioSource.clip != null)
+		{
+			AudioSource music = MainMusicManager.manager.audioSource;
+			text.AppendLine("   music " + music.clip.name + (music.isPlaying ? string.Empty : " (stopped)") + " at volume " + F(music.volume));
 		}
 
 		WallBreaker_Level_GameManager game = WallBreaker_Level_GameManager.manager;

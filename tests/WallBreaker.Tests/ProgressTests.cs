@@ -76,7 +76,10 @@ public class ProgressTests
 		Assert.Equal(1f, music.volume);
 		Game.Do("pause");
 		Assert.Equal(MainMusicManager.manager.temporaryVolumeFraction, music.volume);
-		Assert.Equal(Scenes.AdInterlevel, Load(Levels.LoadNextLevel));
+		Game.Do("click Common_HomeButtonPressed");
+		Assert.Same(Levels.music_MainMenu.clip, music.clip);
+		Assert.Equal(0.8f, music.volume);
+		Assert.Equal(Scenes.AdInterlevel, Load(() => Levels.LoadLevel(1)));
 		Game.Do("click ReloadCurrentLevel");
 		Assert.Equal(Scenes.Level1, Application.loadedLevelName);
 		Assert.Equal(Scenes.Level2, Load(() => Levels.LoadLevel(2, true)));
