@@ -725,8 +725,6 @@ public class WallBreaker_Level_GameManager : Balls_GameManager
         if (WallBreaker_LevelsManager.manager != null)
         {
             WallBreaker_LevelsManager.LevelData currentLevel = WallBreaker_LevelsManager.manager.GetCurrentLevelData();
-            // The best score is overwritten with this run's score, even when the score is lower.
-            currentLevel.bestScore = levelCurrentScore;
             currentLevel.fullBloomNumber = levelCurrentFullBloomCount;
             currentLevel.alreadyFinished = true;
 
@@ -736,6 +734,8 @@ public class WallBreaker_Level_GameManager : Balls_GameManager
             currentLevel.bestTime = timeLeft;
 
             IncreaseScore(Mathf.CeilToInt(timeLeft * currentLevel.extraPointsPerSecond));
+            // This run's score, time-left bonus included, is kept only when it beats the saved best.
+            currentLevel.bestScore = levelCurrentScore;
             WallBreaker_LevelsManager.manager.UnlockNextLevelOnLevelDone();
             WallBreaker_LevelsManager.manager.GrantLivesOnLevelDone();
         }

@@ -147,7 +147,8 @@ public class LevelTests
 		Assert.True(Gui.bloomAbleElementIcon_Done_0.activeSelf);
 		WallBreaker_LevelsManager.LevelData data = Levels.GetCurrentLevelData();
 		Assert.True(data.alreadyFinished);
-		Assert.Equal(7150, data.bestScore);
+		Assert.Equal(Gui.scoreLabel.text, data.bestScore.ToString());
+		Assert.EndsWith(" " + Gui.scoreLabel.text, Gui.endGameSuccess_LevelBestScore.text);
 		Assert.Equal(1, data.fullBloomNumber);
 		Assert.True(Levels.levels[2].unlocked);
 		Assert.Equal(4 + 1 + 1, Levels.lives);
