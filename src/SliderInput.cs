@@ -28,7 +28,7 @@ public class SliderInput : MonoBehaviour_CustomBase
 		get { UpdateDeltaInputs(); return _hasInput; }
 	}
 
-	/// <summary>True in the frame the finger lifts.</summary>
+	/// <summary>True in the frame the finger lifts, when its press began inside the input zone.</summary>
 	public bool isLastFrameOfInput
 	{
 		get { UpdateDeltaInputs(); return _isLastFrameOfInput; }
@@ -63,7 +63,7 @@ public class SliderInput : MonoBehaviour_CustomBase
 		Vector2 previousPosition = _cursorPosition;
 
 		_hasInput = Input.GetMouseButton(0);
-		_isLastFrameOfInput = hadInput && !_hasInput;
+		_isLastFrameOfInput = hadInput && !_hasInput && inputBeganInZone;
 		_deltaSliderValue = 0f;
 
 		if(!_hasInput)

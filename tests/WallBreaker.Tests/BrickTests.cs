@@ -136,6 +136,12 @@ public class BrickTests
 		Vector3 held = ball.transform.position;
 		EngineLoop.Run(0.5f);
 		Assert.Equal(held, ball.transform.position);
+		// A press that began outside the slider's zone (a button tap) is no slider release.
+		EngineLoop.SetMouse(new Vector3(320f, 900f, 0f), true);
+		EngineLoop.Frame();
+		EngineLoop.SetMouse(new Vector3(320f, 900f, 0f), false);
+		EngineLoop.Run(0.2f);
+		Assert.Equal(Ball_Base.InfluenceType.STICKY, ball.currentInfluence);
 		Tap();
 		Assert.Equal(Ball_Base.InfluenceType.NONE, ball.currentInfluence);
 		Assert.Null(ball.transform.parent);
