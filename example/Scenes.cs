@@ -285,7 +285,7 @@ public static class Scenes
 		{
 			LevelData(LevelTutorial, "Tutorial", true, 1, 60f, 10, 0),
 			LevelData(Level1, "Garden", false, 1, 60f, 10, 1),
-			LevelData(Level2, "Forest", false, 2, 90f, 10, 3),
+			LevelData(Level2, "Forest", false, 2, 90f, 10, 2),
 		};
 
 		GameObject musicGO = Obj("MainMusicManager");

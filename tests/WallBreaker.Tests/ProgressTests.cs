@@ -106,7 +106,7 @@ public class ProgressTests
 		Assert.Equal("250", gui.endGame_GlobalScore.text);
 		Assert.Equal("Best score: 900", gui.endGame_GlobalBestScore.text);
 		Assert.True(gui.endGame_StillFlowersToBloom.activeSelf);
-		Assert.Equal("Flowers still to bloom: 3", gui.endGame_StillFlowersToBloom_CountText.text);
+		Assert.Equal("Flowers still to bloom: 2", gui.endGame_StillFlowersToBloom_CountText.text);
 		Game.Do("click Common_HomeButtonPressed");
 		Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
 		Game.NoExceptions();
