@@ -79,6 +79,30 @@ public static class Program
 			case "drag":
 				Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]), Number(words[5]));
 				break;
+			case "tap":
+				Tap(Number(words[1]), Number(words[2]), words.Length > 3 ? int.Parse(words[3], CultureInfo.InvariantCulture) : 0);
+				break;
+			case "gui":
+				// A click on the OnGUI layer (GUI coordinates: from the top left).
+				EngineLoop.ClickGUI(Number(words[1]), Number(words[2]));
+				EngineLoop.Frame();
+				break;
+			case "pinch":
+				Pinch(Number(words[1]), Number(words[2]), Number(words[3]));
+				break;
+			case "orientation":
+				EngineLoop.SetDeviceOrientation((DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), words[1], true));
+				EngineLoop.Frame();
+				break;
+			case "screen":
+				EngineLoop.SetScreenSize(int.Parse(words[1], CultureInfo.InvariantCulture), int.Parse(words[2], CultureInfo.InvariantCulture));
+				EngineLoop.Frame();
+				break;
+			case "load":
+				// Opens a registered scene directly, as the editor plays the scene open in it.
+				EngineLoop.LoadScene(words[1]);
+				EngineLoop.Frame();
+				break;
 			case "wait":
 				EngineLoop.Run(Number(words[1]));
 				break;
@@ -103,7 +127,7 @@ public static class Program
 				Console.WriteLine("   (quit" + (EngineLoop.quitRequested ? ", quit requested" : string.Empty) + ")");
 				return false;
 			default:
-				Console.WriteLine("   unknown command; commands: click <Method> [arg], level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, wait <seconds>, pause, resume, network on|off, show, quit");
+				Console.WriteLine("   unknown command; commands: click <Method> [arg], level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, tap x y [button], gui x y, pinch <from> <to> <seconds>, orientation <DeviceOrientation>, screen <width> <height>, load <Scene>, wait <seconds>, pause, resume, network on|off, show, quit");
 				EngineLoop.Frame();
 				break;
 			}
@@ -179,6 +203,30 @@ public static class Program
 			EngineLoop.Frame();
 		}
 		EngineLoop.SetMouse(new Vector3(x1, y1, 0f), false);
+		EngineLoop.Frame();
+	}
+
+	/// <summary>A mouse click at (x, y): the button pressed for one frame, then released.</summary>
+	static void Tap(float x, float y, int button)
+	{
+		EngineLoop.SetMouse(new Vector3(x, y, 0f), true, button);
+		EngineLoop.Frame();
+		EngineLoop.SetMouse(new Vector3(x, y, 0f), false, button);
+		EngineLoop.Frame();
+	}
+
+	/// <summary>Two fingers about the screen centre, their distance going from one pixel count to the other over the time, then lifted.</summary>
+	static void Pinch(float from, float to, float seconds)
+	{
+		int steps = Mathf.Max(1, Mathf.RoundToInt(seconds / EngineLoop.frameTime));
+		Vector2 centre = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+		for (int i = 0; i <= steps; i++)
+		{
+			Vector2 half = new Vector2(Mathf.Lerp(from, to, (float)i / steps) * 0.5f, 0f);
+			EngineLoop.SetTouches(new Touch { position = centre - half }, new Touch { fingerId = 1, position = centre + half });
+			EngineLoop.Frame();
+		}
+		EngineLoop.SetTouches();
 		EngineLoop.Frame();
 	}
 

@@ -13,6 +13,7 @@ public static class Scenes
 	public const string LevelTutorial = "Level_Tutorial";
 	public const string Level1 = "Level_01";
 	public const string Level2 = "Level_02";
+	public const string TestScene = "TestScene";
 
 	public const string LevelButtonCode = "LEVEL_BUTTON";
 	public const int BallLayer = 8;
@@ -26,6 +27,7 @@ public static class Scenes
 		EngineLoop.RegisterScene(LevelTutorial, BuildLevelTutorial);
 		EngineLoop.RegisterScene(Level1, BuildLevel1);
 		EngineLoop.RegisterScene(Level2, BuildLevel2);
+		EngineLoop.RegisterScene(TestScene, BuildTestScene);
 	}
 
 	#region Helpers
@@ -1067,6 +1069,59 @@ public static class Scenes
 		}
 		data.ballInitialSpeed = 3f;
 		bricksManager.levelData = data;
+	}
+
+	#endregion
+
+	#region Test scene
+
+	/// <summary>A developer's test scene: the debug tools and the small behaviours, over a ground seen from above.</summary>
+	static void BuildTestScene()
+	{
+		BeginScene();
+		Pool("CUBE", Prefab("Cube"));
+		Pool("SPHERE", Prefab("Sphere"));
+		Add<ScreenOrientationKeeper>(Obj("ScreenOrientationKeeper"));
+		ScreenOrientationForScene landscape = Add<ScreenOrientationForScene>(Obj("ScreenOrientationForScene"));
+		landscape.screenOrientationOnEnable = ScreenOrientation.LandscapeLeft;
+
+		Camera camera = Obj("Main Camera", null, new Vector3(0f, 20f, 0f)).AddComponent<Camera>();
+		camera.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+		camera.gameObject.tag = "MainCamera";
+		Add<TestOpenGL>(camera.gameObject);
+
+		TestPool testPool = Add<TestPool>(Obj("TestPool"));
+		testPool.gameObjectToInstantiateID1 = "CUBE";
+		testPool.gameObjectToInstantiateID2 = "SPHERE";
+
+		TestMonobehaviourEvents events = Add<TestMonobehaviourEvents>(Obj("Events"));
+		events.updateButtonRect = new Rect(0f, 0f, 200f, 50f);
+		events.guiButtonRect = new Rect(0f, 60f, 200f, 50f);
+		events.allowQuitButton = true;
+
+		Add<ShowRatioScreen>(Obj("RatioScreen")).ratio = ShowRatioScreen.Ratio.iPad;
+
+		RescaleLoop pulse = Add<RescaleLoop>(Obj("Pulse", null, new Vector3(-4f, 0f, 4f)));
+		pulse.durationAnimLoop = 1f;
+		pulse.durationPause = 1f;
+		pulse.targetScaleCoef = 1.5f;
+		Add<RescaleToScreenSize>(Obj("Banner", null, new Vector3(0f, 0f, 6f))).refScreenRatio = 4f / 3f;
+		RotateAroundAxis turning = Add<RotateAroundAxis>(Obj("Turning", null, new Vector3(4f, 1f, -4f)));
+		turning.axis = RotateAroundAxis.AXIS.y;
+		turning.speed = 90f;
+		// The target rides on the turning object, so it goes round.
+		Smooth3DFollow follower = Add<Smooth3DFollow>(Obj("Follower", null, new Vector3(0f, 0f, -8f)));
+		follower.target = Obj("Target", turning.transform, new Vector3(3f, 0f, 0f)).transform;
+
+		RotationChangeOnOrientationChange rotated = Add<RotationChangeOnOrientationChange>(Obj("Rotated"));
+		rotated.transformToChange = rotated.transform;
+		rotated.useOrientation_Portrait = true;
+		rotated.useOrientation_PortraitUpsideDown = true;
+		rotated.useOrientation_LandscapeLeft = true;
+		rotated.useOrientation_LandscapeRight = true;
+		rotated.localEulerAngles_PortraitUpsideDown = new Vector3(0f, 0f, 180f);
+		rotated.localEulerAngles_LandscapeLeft = new Vector3(0f, 0f, 90f);
+		rotated.localEulerAngles_LandscapeRight = new Vector3(0f, 0f, 270f);
 	}
 
 	#endregion

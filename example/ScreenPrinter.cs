@@ -9,12 +9,13 @@ public static class ScreenPrinter
 {
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
-	/// <summary>The scene, its GUI state and shown screens, visible labels, sprites and buttons,
-	/// lives and scores, the music, and in a level the game state, balls and bricks.</summary>
+	/// <summary>The scene, the screen and the device's orientation, its GUI state and shown screens, visible labels, sprites and buttons,
+	/// lives and scores, the music, in a level the game state, balls and bricks, and the test scene's objects and draws.</summary>
 	public static string Print()
 	{
 		StringBuilder text = new StringBuilder();
-		text.AppendLine("== scene " + Application.loadedLevelName + "  (time " + Time.time.ToString("0.00", inv) + " s)");
+		text.AppendLine("== scene " + Application.loadedLevelName + "  (time " + Time.time.ToString("0.00", inv) + " s, screen " + Screen.width + "x" + Screen.height + " "
+			+ Screen.orientation + ", device " + Input.deviceOrientation + ")");
 
 		if (WallBreaker_MainMenu_GuiManager.manager != null)
 		{
@@ -48,7 +49,64 @@ public static class ScreenPrinter
 		{
 			LevelLines(text, game);
 		}
+		if (Application.loadedLevelName == Scenes.TestScene)
+		{
+			TestSceneLines(text);
+		}
 		return text.ToString();
+	}
+
+	/// <summary>The test scene's objects that its behaviours move.</summary>
+	static readonly string[] testSceneMovedObjects = { "Pulse", "Banner", "Turning", "Target", "Follower", "Rotated" };
+
+	/// <summary>The test scene: the objects its behaviours move, what TestPool spawned, and the OnGUI and GL
+	/// draws of the last frame.</summary>
+	static void TestSceneLines(StringBuilder text)
+	{
+		foreach (string name in testSceneMovedObjects)
+		{
+			GameObject go = GameObject.Find(name);
+			if (go != null)
+			{
+				text.AppendLine("   " + name + " at " + V(go.transform.position) + " scale " + V(go.transform.localScale) + " angles " + V(go.transform.eulerAngles));
+			}
+		}
+		List<string> spawned = new List<string>();
+		foreach (Transform t in Object.FindObjectsOfType<Transform>())
+		{
+			if (t.parent == null && t.name.EndsWith("(Clone)"))
+			{
+				spawned.Add(t.name.Replace("(Clone)", string.Empty) + " at " + V(t.position));
+			}
+		}
+		if (spawned.Count > 0) text.AppendLine("   spawned: " + string.Join(", ", spawned));
+		if (EngineLoop.guiDrawn.Count > 0) text.AppendLine("   OnGUI: " + string.Join(" | ", EngineLoop.guiDrawn));
+
+		List<string> draws = new List<string>();
+		string mode = null;
+		int vertices = 0;
+		foreach (string line in EngineLoop.glDrawn)
+		{
+			if (line.StartsWith("Begin"))
+			{
+				mode = line == "Begin " + GL.LINES ? "lines" : "triangles";
+				vertices = 0;
+			}
+			else if (line.StartsWith("Vertex"))
+			{
+				vertices++;
+			}
+			else if (line == "End")
+			{
+				draws.Add(mode + " " + vertices + " vertices");
+			}
+		}
+		if (draws.Count > 0) text.AppendLine("   GL: " + string.Join(", ", draws) + (EngineLoop.glDrawn.Contains("LoadOrtho") ? " (the triangles in screen space)" : string.Empty));
+	}
+
+	static string V(Vector3 v)
+	{
+		return "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")";
 	}
 
 	/// <summary>The GUI manager's state, and which of its GameObject fields are shown.</summary>

@@ -33,12 +33,13 @@ namespace UnityEngine
 	{
 		internal static Vector3 mouse;
 		internal static bool mouseHeld, mousePrev, mouseDown;
+		internal static int mouseButton;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
+		public static bool GetMouseButton(int button) { return button == mouseButton && mouseHeld; }
+		public static bool GetMouseButtonDown(int button) { return button == mouseButton && mouseDown; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
