@@ -90,23 +90,11 @@ public class MenuTests
 		Assert.Equal("4", Gui.levelSelectionScreen_livesCountLabel.text);
 		Assert.False(Gui.levelSelectionScreen_PlusIcon.gameObject.activeSelf);
 		Assert.Equal("Best score: 5000", Gui.levelSelectionScreen_bestScoreLabel.text);
-		Pinch(100f, 700f);
+		Game.Do("pinch 100 700 0.3");
 		Assert.Equal(Gui.mapMaxScale, map.localScale.x);
-		Pinch(1000f, 100f);
+		Game.Do("pinch 1000 100 0.3");
 		Assert.Equal(Gui.mapMinScale, map.localScale.x);
 		Game.NoExceptions();
-	}
-
-	static void Pinch(float from, float to)
-	{
-		for (int i = 0; i <= 10; i++)
-		{
-			float d = Mathf.Lerp(from, to, i / 10f);
-			EngineLoop.SetTouches(new Touch { position = new Vector2(320f - d / 2f, 480f) }, new Touch { fingerId = 1, position = new Vector2(320f + d / 2f, 480f) });
-			EngineLoop.Frame();
-		}
-		EngineLoop.SetTouches();
-		EngineLoop.Frame();
 	}
 
 	[Fact]
