@@ -142,7 +142,12 @@ public class BrickTests
 		EngineLoop.SetMouse(new Vector3(320f, 900f, 0f), false);
 		EngineLoop.Run(0.2f);
 		Assert.Equal(Ball_Base.InfluenceType.STICKY, ball.currentInfluence);
-		Tap();
+		// A press in the zone holds it on; only the lift lets it go.
+		EngineLoop.SetMouse(new Vector3(520f, 480f, 0f), true);
+		EngineLoop.Run(0.3f);
+		Assert.Equal(Ball_Base.InfluenceType.STICKY, ball.currentInfluence);
+		EngineLoop.SetMouse(new Vector3(520f, 480f, 0f), false);
+		EngineLoop.Frame();
 		Assert.Equal(Ball_Base.InfluenceType.NONE, ball.currentInfluence);
 		Assert.Null(ball.transform.parent);
 		Near(Inward(brick), ball.velocityDirection);
@@ -153,14 +158,23 @@ public class BrickTests
 	[Fact]
 	public void B6_Canon_holds_the_ball_while_loading_then_shoots_it_faster()
 	{
-		Play(2);
+		WallBreaker_Level_GameManager gm = Play(2);
 		Brick_Canon brick = Brick<Brick_Canon>();
-		Ball_Base ball = Ball();
-		Hit(brick, ball, 1.6f, 0.5f);
+		gm.SpawnBall(Vector3.zero, Vector3.forward);
+		Ball_Base ball = Ball(0), second = Ball(1);
+		Hit(brick, ball, 1.6f, 0.9f);
 		Assert.Equal(Ball_Base.InfluenceType.STICKY, ball.currentInfluence);
-		EngineLoop.Run(0.7f);
+		// One ball at a time: a second one bounces off.
+		Hit(brick, second, -1.6f, 0.1f);
+		Assert.Equal(Ball_Base.InfluenceType.NONE, second.currentInfluence);
+		EngineLoop.Run(0.3f);
 		Assert.Equal(Ball_Base.InfluenceType.NONE, ball.currentInfluence);
 		Near(Inward(brick), ball.velocityDirection);
+		Assert.Equal(4.5f, ball.speed, 3);
+		// A second shot starts again from the ball's target speed.
+		Hit(brick, ball, 1.6f, 0.9f);
+		Assert.Equal(Ball_Base.InfluenceType.STICKY, ball.currentInfluence);
+		EngineLoop.Run(0.3f);
 		Assert.Equal(4.5f, ball.speed, 3);
 		Game.NoExceptions();
 	}
@@ -215,14 +229,18 @@ public class BrickTests
 	{
 		Play(2);
 		Park(Ball());
-		Brick_Floral floral = Brick<Brick_Floral>();
+		Brick_Floral floral = Brick<Brick_Floral>(0), bare = Brick<Brick_Floral>(1);
 		((ISporeCollector)floral).TakeSpores(1);
 		EngineLoop.Frame();
 		Assert.True(floral.brickAnimationComponent.IsPlaying("Open"));
 		EngineLoop.Run(0.6f);
 		Assert.Equal(Brick_Floral.BrickState.NORMAL, floral.brickState);
-		Game.Do("drag 520 480 320 680 0.5");
+		Game.Do("drag 520 480 520 460 1");
+		Assert.False(floral.HasDisappeared());
+		// Turned fast either way, the floral brick with spores flies off, the one without stays.
+		Game.Do("drag 320 680 520 480 0.5");
 		Assert.True(floral.HasDisappeared());
+		Assert.False(bare.HasDisappeared());
 		Assert.Null(floral.graphicsFlyingPart.transform.parent);
 		EngineLoop.Run(3f);
 		Assert.False(floral.graphicsFlyingPart.GetComponent<Renderer>().enabled);
@@ -239,11 +257,20 @@ public class BrickTests
 		for (int i = 0; i < 3; i++)
 		{
 			Hit(red, Ball());
+			if (i < 2)
+			{
+				Hit(blue, Ball());
+			}
 		}
 		Assert.Equal(3, red.hitTaken);
 		Park(Ball());
 		EngineLoop.Run(1f);
 		Assert.Equal(3, red.currentHitForAnimation);
+		// Too slow, then fast but clockwise: it stays; fast counter-clockwise: it flies off, the blue one with two hits stays.
+		Game.Do("drag 520 480 520 460 1");
+		Assert.False(red.HasDisappeared());
+		Game.Do("drag 320 680 520 480 0.5");
+		Assert.False(red.HasDisappeared());
 		Game.Do("drag 520 480 320 680 0.5");
 		Assert.True(red.HasDisappeared());
 		Assert.False(blue.HasDisappeared());
@@ -299,66 +326,13 @@ public class BrickTests
 		Hit(brick, second, 1.6f, 0.3f);
 		Assert.Equal(Ball_Base.InfluenceType.NONE, second.currentInfluence);
 		Near(Inward(brick), second.velocityDirection);
-		EngineLoop.SetMouse(new Vector3(520f, 480f, 0f), true);
-		EngineLoop.Run(0.3f);
-		Assert.Equal(Ball_Base.InfluenceType.STICKY, first.currentInfluence);
-		EngineLoop.SetMouse(new Vector3(520f, 480f, 0f), false);
-		EngineLoop.Frame();
+		Tap();
 		Assert.Equal(Ball_Base.InfluenceType.NONE, first.currentInfluence);
 		Near(-Inward(brick), first.velocityDirection);
 		Vector3 along = brick.transform.TransformDirection(1f, 0f, 0f);
 		Touch(brick, first, along * 1.5f, -along);
 		Tap();
 		Near(along, first.velocityDirection);
-		Game.NoExceptions();
-	}
-
-	[Fact]
-	public void Canon_shoots_only_after_loading_and_from_its_target_speed()
-	{
-		WallBreaker_Level_GameManager gm = Play(2);
-		Brick_Canon brick = Brick<Brick_Canon>();
-		gm.SpawnBall(Vector3.zero, Vector3.forward);
-		Ball_Base first = Ball(0), second = Ball(1);
-		Hit(brick, first, 1.6f, 0.9f);
-		Assert.Equal(Ball_Base.InfluenceType.STICKY, first.currentInfluence);
-		Hit(brick, second, -1.6f, 0.1f);
-		Assert.Equal(Ball_Base.InfluenceType.NONE, second.currentInfluence);
-		EngineLoop.Run(0.3f);
-		Assert.Equal(4.5f, first.speed, 3);
-		Hit(brick, first, 1.6f, 0.9f);
-		Assert.Equal(Ball_Base.InfluenceType.STICKY, first.currentInfluence);
-		EngineLoop.Run(0.3f);
-		Assert.Equal(4.5f, first.speed, 3);
-		Game.NoExceptions();
-	}
-
-	[Fact]
-	public void Floral_and_Flying_fly_off_only_when_ready_and_the_wall_turns_fast_enough()
-	{
-		Play(2);
-		Ball_Base ball = Ball();
-		Brick_Floral floral = Brick<Brick_Floral>(0), bare = Brick<Brick_Floral>(1);
-		Brick_FlyingMultiHit red = Brick<Brick_FlyingMultiHit>(0), blue = Brick<Brick_FlyingMultiHit>(1);
-		((ISporeCollector)floral).TakeSpores(1);
-		for (int i = 0; i < 3; i++)
-		{
-			Touch(red, ball, Inward(red) * 0.8f, -Inward(red));
-			if (i < 2)
-			{
-				Touch(blue, ball, Inward(blue) * 0.8f, -Inward(blue));
-			}
-		}
-		Park(ball);
-		EngineLoop.Run(1f);
-		Game.Do("drag 520 480 520 460 1");
-		Assert.False(floral.HasDisappeared() || red.HasDisappeared());
-		Game.Do("drag 320 680 520 480 0.5");
-		Assert.True(floral.HasDisappeared());
-		Assert.False(bare.HasDisappeared());
-		Game.Do("drag 520 480 320 680 0.5");
-		Assert.True(red.HasDisappeared());
-		Assert.False(blue.HasDisappeared());
 		Game.NoExceptions();
 	}
 }

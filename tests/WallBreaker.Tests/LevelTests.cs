@@ -70,6 +70,9 @@ public class LevelTests
 		Assert.Single(GM.balls);
 		Assert.Equal("4", Gui.livesLabel.text);
 		Assert.Equal(4, Levels.lives);
+		HitWithBall(6);
+		Game.Do("show");
+		Assert.Equal("1/2", Gui.objectiveLabel.text);
 		Game.NoExceptions();
 	}
 
@@ -105,17 +108,6 @@ public class LevelTests
 		Assert.Equal("7150", Gui.scoreLabel.text);
 		Assert.Equal(7150, Levels.currentGlobalScore);
 		Assert.Equal(1, GM.levelCurrentFullBloomCount);
-		Game.NoExceptions();
-	}
-
-	[Fact]
-	public void L3_The_objective_label_counts_a_broken_brick()
-	{
-		Play(1);
-		Game.Do("wait 2.5");
-		HitWithBall(6);
-		Game.Do("show");
-		Assert.Equal("1/2", Gui.objectiveLabel.text);
 		Game.NoExceptions();
 	}
 

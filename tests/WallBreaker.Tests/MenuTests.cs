@@ -102,9 +102,17 @@ public class MenuTests
 	{
 		Game.Start();
 		ToMap(false);
-		Game.Do("level 0");
+		// The first press shows the help; its back replays the press: level 1 is locked, so the unlock screen.
+		Game.Do("level 1");
 		Assert.Equal(State.HELP_SCREEN, Gui.guiState);
-		Gui.HelpScreen_BackButtonPressed();
+		Game.Do("click HelpScreen_BackButtonPressed");
+		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
+		Game.Do("click InAppLevelsScreen_BackButtonPressed");
+		// The help button's help replays nothing; a later press goes straight.
+		Game.Do("click LevelSelectionScreen_HelpButtonPressed");
+		Game.Do("click HelpScreen_BackButtonPressed");
+		Assert.Equal(State.LEVEL_SELECTION_SCREEN, Gui.guiState);
+		Gui.LevelSelectionScreen_LevelButtonPressed(0);
 		Assert.Equal(State.LOADING, Gui.guiState);
 		Assert.True(Gui.loadingScreen.activeSelf);
 		EngineLoop.Frame();
@@ -135,30 +143,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Help_first_press_replays_after_back_and_later_presses_go_straight()
-	{
-		Game.Start();
-		ToMap(false);
-		Game.Do("level 1");
-		Assert.Equal(State.HELP_SCREEN, Gui.guiState);
-		Game.Do("click HelpScreen_BackButtonPressed");
-		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
-		Game.Do("click InAppLevelsScreen_BackButtonPressed");
-		Game.Do("click LevelSelectionScreen_HelpButtonPressed");
-		Game.Do("click HelpScreen_BackButtonPressed");
-		Assert.Equal(State.LEVEL_SELECTION_SCREEN, Gui.guiState);
-		Game.Do("level 1");
-		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
-	}
-
-	[Fact]
-	public void Level_press_locked_no_lives_and_out_of_range()
+	public void Level_press_with_no_lives_and_out_of_range()
 	{
 		Game.Start();
 		ToMap(true);
-		Game.Do("level 1");
-		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
-		Game.Do("click InAppLevelsScreen_BackButtonPressed");
 		Gui.LevelSelectionScreen_InAppLivesButtonPressed();
 		Assert.Equal(State.LEVEL_SELECTION_SCREEN, Gui.guiState);
 		while (Levels.HasRemainingLives()) Levels.ConsumeLife();
@@ -183,9 +171,6 @@ public class MenuTests
 		Game.Do("click InAppLevelsScreen_PurchaseInAppLevelsButtonPressed");
 		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
 		Assert.False(Levels.levels[2].unlocked);
-		Game.Do("click InAppLevelsScreen_BackButtonPressed");
-		Game.Do("level 2");
-		Assert.Equal(State.INAPP_LEVELS_SCREEN, Gui.guiState);
 		Game.Do("click InAppLevelsScreen_BackButtonPressed");
 		while (Levels.HasRemainingLives()) Levels.ConsumeLife();
 		Game.Do("click LevelSelectionScreen_InAppLivesButtonPressed");
