@@ -63,7 +63,7 @@ public static class Program
 			switch (words[0])
 			{
 			case "click":
-				Click(words[1], words.Length > 2 ? words[2] : null);
+				Click(words[1]);
 				EngineLoop.Frame();
 				break;
 			case "level":
@@ -127,7 +127,7 @@ public static class Program
 				Console.WriteLine("   (quit" + (EngineLoop.quitRequested ? ", quit requested" : string.Empty) + ")");
 				return false;
 			default:
-				Console.WriteLine("   unknown command; commands: click <Method> [arg], level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, tap x y [button], gui x y, pinch <from> <to> <seconds>, orientation <DeviceOrientation>, screen <width> <height>, load <Scene>, wait <seconds>, pause, resume, network on|off, show, quit");
+				Console.WriteLine("   unknown command; commands: click <Method>, level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, tap x y [button], gui x y, pinch <from> <to> <seconds>, orientation <DeviceOrientation>, screen <width> <height>, load <Scene>, wait <seconds>, pause, resume, network on|off, show, quit");
 				EngineLoop.Frame();
 				break;
 			}
@@ -145,31 +145,14 @@ public static class Program
 		return float.Parse(word, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>Presses the shown button wired to that method (sends it OnClick, as NGUI does);
-	/// with an argument, sends the method with it to the button's target.</summary>
-	static void Click(string method, string argument)
+	/// <summary>Presses the shown button wired to that method (sends it OnClick, as NGUI does).</summary>
+	static void Click(string method)
 	{
 		foreach (UIButtonMessage button in UnityEngine.Object.FindObjectsOfType<UIButtonMessage>())
 		{
 			if (button.enabled && button.gameObject.activeInHierarchy && button.functionName == method)
 			{
-				if (argument == null)
-				{
-					button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-				}
-				else
-				{
-					GameObject receiver = button.target != null ? button.target : button.gameObject;
-					int number;
-					if (int.TryParse(argument, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-					{
-						receiver.SendMessage(method, number, SendMessageOptions.DontRequireReceiver);
-					}
-					else
-					{
-						receiver.SendMessage(method, argument, SendMessageOptions.DontRequireReceiver);
-					}
-				}
+				button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return;
 			}
 		}

@@ -33,7 +33,7 @@ public static class Game
 		EngineLoop.Frame();
 	}
 
-	/// <summary>Runs one typed command of the start (click, level, key, drag, wait, pause, resume, show).</summary>
+	/// <summary>Runs one typed command of the start (the README lists them).</summary>
 	public static void Do(string command)
 	{
 		Program.Run(command.Split(' '));
