@@ -21,14 +21,20 @@ public class ColliderMessageDelegate : MonoBehaviour_CustomBase {
 	}
 
 	protected void OnTriggerEnter(Collider other) {
-		if (onTriggerEnterDelegate != null) onTriggerEnterDelegate(other);
+		if (onTriggerEnterDelegate != null) {
+			onTriggerEnterDelegate(other);
+		}
 	}
 
 	protected void OnTriggerStay(Collider other) {
-		if (onTriggerStayDelegate != null) onTriggerStayDelegate(other);
+		if (onTriggerStayDelegate != null) {
+			onTriggerStayDelegate(other);
+		}
 	}
 
 	protected void OnTriggerExit(Collider other) {
-		if (onTriggerExitDelegate != null) onTriggerExitDelegate(other);
+		if (onTriggerExitDelegate != null) {
+			onTriggerExitDelegate(other);
+		}
 	}
 }

@@ -10,7 +10,8 @@ public static class DebugHelper {
 	/// naming the value, its type and the object that asked, and returns false.
 	/// </summary>
 	public static bool AssertNotNull(object value, string name, string typeName, Object context) {
-		bool isNotNull = value is Object unityObject ? unityObject != null : value != null;
+		// A destroyed engine object counts as null, through its own == operator.
+		bool isNotNull = value is Object ? (value as Object) != null : value != null;
 		if (!isNotNull) {
 			Debug.LogError(name + " (" + typeName + ") is null", context);
 		}

@@ -27,7 +27,9 @@ public class GameObjectPoolManager : MonoBehaviour_CustomBase {
 	/// <summary>At the prefab's own pose; the caller places it.</summary>
 	public GameObject CreateNewInstanceOf(string code) {
 		GameObject prefab = GetPrefab(code);
-		if (prefab == null) return null;
+		if (prefab == null) {
+			return null;
+		}
 		return Activate(code, (GameObject)Instantiate(prefab));
 	}
 
@@ -37,7 +39,9 @@ public class GameObjectPoolManager : MonoBehaviour_CustomBase {
 
 	public GameObject CreateNewInstanceOf(string code, Vector3 position, Vector3 eulerAngles) {
 		GameObject prefab = GetPrefab(code);
-		if (prefab == null) return null;
+		if (prefab == null) {
+			return null;
+		}
 		return Activate(code, (GameObject)Instantiate(prefab, position, Quaternion.Euler(eulerAngles)));
 	}
 
@@ -47,13 +51,17 @@ public class GameObjectPoolManager : MonoBehaviour_CustomBase {
 
 	public GameObject CreateNewInstanceOf(string code, Vector3 localPosition, Vector3 localEulerAngles, Transform parent) {
 		GameObject prefab = GetPrefab(code);
-		if (prefab == null) return null;
+		if (prefab == null) {
+			return null;
+		}
 		return CreateNewInstanceOf(code, localPosition, localEulerAngles, prefab.transform.localScale, parent);
 	}
 
 	public GameObject CreateNewInstanceOf(string code, Vector3 localPosition, Vector3 localEulerAngles, Vector3 localScale, Transform parent) {
 		GameObject prefab = GetPrefab(code);
-		if (prefab == null) return null;
+		if (prefab == null) {
+			return null;
+		}
 		GameObject instance = (GameObject)Instantiate(prefab);
 		Transform instanceTransform = instance.transform;
 		instanceTransform.parent = parent;

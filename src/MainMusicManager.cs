@@ -43,7 +43,9 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 
 	/// <summary>Switches to that music at once, at its own volume; the one already playing goes on without restart.</summary>
 	public void LoadNewMusicNow(BackgroundMusic music) {
-		if (music == currentMusic && audioSource.isPlaying) return;
+		if (music == currentMusic && audioSource.isPlaying) {
+			return;
+		}
 		currentMusic = music;
 		volumeFactor = 1f;
 		audioSource.Stop();

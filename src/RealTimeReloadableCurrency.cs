@@ -31,7 +31,9 @@ public class RealTimeReloadableCurrency : MonoBehaviour_CustomBase {
 
 	/// <summary>Whole charges since the start time; none before the first StartCharging.</summary>
 	protected int GetChargesCount() {
-		if (!PlayerPrefs.HasKey(playerPrefsKey)) return 0;
+		if (!PlayerPrefs.HasKey(playerPrefsKey)) {
+			return 0;
+		}
 		double elapsedSeconds = (DateTime.UtcNow - GetStartTime()).TotalSeconds;
 		return Math.Max(0, (int)Math.Floor(elapsedSeconds / secondsPerCharge));
 	}
