@@ -1,10 +1,9 @@
-// Stand-in for NGUI's UITweener: runs while enabled, from factor 0 to 1 over duration (after delay), then disables itself
+// Stand-in for NGUI's UITweener: runs while enabled, from factor 0 to 1 over duration, then disables itself
 // and sends callWhenFinished to eventReceiver.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public float delay = 0f;
 	public float duration = 1f;
 	/// <summary>When true the tween runs on unscaled time, so it also runs while Time.timeScale is 0.</summary>
 	public bool ignoreTimeScale = true;
@@ -28,8 +27,7 @@ public abstract class UITweener : MonoBehaviour
 	protected void Update()
 	{
 		mElapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		if (mElapsed < delay) return;
-		mFactor = duration > 0f ? Mathf.Clamp01((mElapsed - delay) / duration) : 1f;
+		mFactor = duration > 0f ? Mathf.Clamp01(mElapsed / duration) : 1f;
 		OnUpdate(mFactor, mFactor >= 1f);
 		if (mFactor >= 1f) Finish();
 	}

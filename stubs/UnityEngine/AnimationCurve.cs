@@ -7,10 +7,8 @@ namespace UnityEngine
 	{
 		public float time;
 		public float value;
-		public float inTangent;
-		public float outTangent;
 
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	[Serializable]
@@ -41,13 +39,12 @@ namespace UnityEngine
 			while (m_Keys[i].time < time) i++;
 			Keyframe k0 = m_Keys[i - 1];
 			Keyframe k1 = m_Keys[i];
-			if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
 			float dt = k1.time - k0.time;
 			float t = (time - k0.time) / dt;
 			float t2 = t * t;
 			float t3 = t2 * t;
-			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
-				+ (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
+			return (2f * t3 - 3f * t2 + 1f) * k0.value
+				+ (-2f * t3 + 3f * t2) * k1.value;
 		}
 	}
 }

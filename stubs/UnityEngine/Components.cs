@@ -76,28 +76,13 @@ namespace UnityEngine
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Bounds bounds { get; set; }
 		public int vertexCount { get { return vertices.Length; } }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; colors = new Color[0]; }
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; }
 		public void RecalculateNormals()
 		{
-			var n = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-				var f = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-				n[a] += f; n[b] += f; n[c] += f;
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			normals = n;
 		}
 		public void RecalculateBounds()
 		{
-			if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-			Vector3 min = vertices[0], max = vertices[0];
-			foreach (var v in vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
-			bounds = new Bounds((min + max) * 0.5f, max - min);
 		}
 	}
 
@@ -125,12 +110,10 @@ namespace UnityEngine
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
-	/// <summary>Real perspective/orthographic projection of screen, viewport and world points; scale is ignored.</summary>
+	/// <summary>Real perspective projection of screen, viewport and world points; scale is ignored.</summary>
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
@@ -157,7 +140,7 @@ namespace UnityEngine
 		// Camera-space offset of viewport point (x,y) at distance z along the view.
 		Vector3 Local(float vx, float vy, float z)
 		{
-			float h = orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float h = z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector3((2f * vx - 1f) * h * aspect, (2f * vy - 1f) * h, z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v) { return transform.position + transform.rotation * Local(v.x, v.y, v.z); }
@@ -166,7 +149,7 @@ namespace UnityEngine
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			var near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			return new Ray(near, orthographic ? transform.forward : near - transform.position);
+			return new Ray(near, near - transform.position);
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
 	}
@@ -210,11 +193,6 @@ namespace UnityEngine
 	#endregion
 
 	#region Legacy animation
-	public enum WrapMode
-	{
-		Default = 0, Loop = 2, PingPong = 4, ClampForever = 8
-	}
-
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
@@ -230,7 +208,6 @@ namespace UnityEngine
 
 		public string name { get; set; }
 		public AnimationClip clip { get; private set; }
-		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip is object ? clip.length : 0f; } }
 		public float speed { get { return _speed; } set { Rebase(); _speed = value; } }
 		public float time { get { return _enabled ? baseTime + (float)(Time.t - baseClock) * _speed : baseTime; } set { baseTime = value; baseClock = Time.t; } }
@@ -241,7 +218,6 @@ namespace UnityEngine
 			get
 			{
 				if (!_enabled) return false;
-				if (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever) return true;
 				return _speed >= 0f ? time < length : time > 0f;
 			}
 		}
@@ -252,9 +228,6 @@ namespace UnityEngine
 	{
 		List<AnimationState> states = new List<AnimationState>();
 		[NonSerialized] AnimationState current;
-		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s is null ? null : s.clip; }
@@ -262,16 +235,9 @@ namespace UnityEngine
 		{
 			states.RemoveAll(s => s.name == newName);
 			var st = new AnimationState(clip, newName);
-			if (st.wrapMode == WrapMode.Default) st.wrapMode = wrapMode;
 			states.Add(st);
 		}
 
-		public bool Play()
-		{
-			if (clip is null) return false;
-			if (this[clip.name] is null) AddClip(clip, clip.name);
-			return Play(clip.name);
-		}
 		public bool Play(string animation)
 		{
 			var s = this[animation];
@@ -286,7 +252,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
 		public bool isPlaying { get { return current is object && current.running; } }
-		internal override void Awaken() { if (playAutomatically && clip is object) Play(); }
 	}
 	#endregion
 

@@ -58,7 +58,7 @@ namespace UnityEngine
 			Input.keys.Clear(); Input.EndFrame(); Input.touchList = new Touch[0]; Input.deviceOrientation = DeviceOrientation.Unknown;
 			Screen.width = 1024; Screen.height = 768; Screen.orientation = ScreenOrientation.Portrait; Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			Screen.autorotateToPortrait = Screen.autorotateToPortraitUpsideDown = Screen.autorotateToLandscapeLeft = Screen.autorotateToLandscapeRight = true;
-			Application.loadedLevelName = ""; Application.loadedLevel = 0;
+			Application.loadedLevelName = "";
 			internetReachability = NetworkReachability.NotReachable;
 			pendingClick = null; GUI.click = null;
 			if (persistentDataPath == null)
@@ -415,7 +415,6 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform._parent is null && !go.keepOnLoad) DestroyNow(go);
 			destroys.RemoveAll(d => d.Key.destroyed);
 			Application.loadedLevelName = name;
-			Application.loadedLevel = index;
 			deferWake++;
 			try { sceneBuilders[index](); }
 			finally { deferWake--; }

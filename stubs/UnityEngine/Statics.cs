@@ -143,7 +143,6 @@ namespace UnityEngine
 		/// <summary>Takes effect at the end of the current frame.</summary>
 		public static void LoadLevel(string name) { EngineLoop.pendingLoad = name; }
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get; internal set; }
 		/// <summary>EngineLoop.persistentDataPath, else a folder "persistentData" under the working directory; created on demand.</summary>
 		public static string persistentDataPath
 		{
