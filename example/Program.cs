@@ -73,7 +73,7 @@ public static class Program
 			case "key":
 				KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
 				EngineLoop.SetKey(key, true);
-				EngineLoop.Frame();
+				if (words.Length > 2) EngineLoop.Run(Number(words[2])); else EngineLoop.Frame();
 				EngineLoop.SetKey(key, false);
 				break;
 			case "drag":
@@ -127,7 +127,7 @@ public static class Program
 				Console.WriteLine("   (quit" + (EngineLoop.quitRequested ? ", quit requested" : string.Empty) + ")");
 				return false;
 			default:
-				Console.WriteLine("   unknown command; commands: click <Method>, level <n>, key <KeyCode>, drag x0 y0 x1 y1 seconds, tap x y [button], gui x y, pinch <from> <to> <seconds>, orientation <DeviceOrientation>, screen <width> <height>, load <Scene>, wait <seconds>, pause, resume, network on|off, show, quit");
+				Console.WriteLine("   unknown command; commands: click <Method>, level <n>, key <KeyCode> [seconds], drag x0 y0 x1 y1 seconds, tap x y [button], gui x y, pinch <from> <to> <seconds>, orientation <DeviceOrientation>, screen <width> <height>, load <Scene>, wait <seconds>, pause, resume, network on|off, show, quit");
 				EngineLoop.Frame();
 				break;
 			}

@@ -161,7 +161,8 @@ public class WallBreaker_MainMenu_GuiManager : MonoBehaviour_CustomBase {
 				break;
 			}
 		}
-		if (Input.GetKey (KeyCode.Escape)) {
+		// Once per press, so a key held over several frames steps back one screen only.
+		if (Input.GetKeyDown (KeyCode.Escape)) {
 			switch (guiState) {
 			case MainMenu_GUI_State.TITLE_SCREEN:
 				// Back on the title screen quits the application.

@@ -28,19 +28,20 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	/// <summary>Set by the host (EngineLoop.SetMouse/SetKey/SetTouches...); GetMouseButtonDown holds for one frame.</summary>
+	/// <summary>Set by the host (EngineLoop.SetMouse/SetKey/SetTouches...); GetMouseButtonDown and GetKeyDown hold for one frame.</summary>
 	public static class Input
 	{
 		internal static Vector3 mouse;
 		internal static bool mouseHeld, mousePrev, mouseDown;
 		internal static int mouseButton;
-		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		internal static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButton(int button) { return button == mouseButton && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == mouseButton && mouseDown; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static DeviceOrientation deviceOrientation { get; internal set; }
@@ -48,8 +49,9 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			mouseDown = mouseHeld && !mousePrev; mousePrev = mouseHeld;
+			keysDown = new HashSet<KeyCode>(keys); keysDown.ExceptWith(keysPrev); keysPrev = new HashSet<KeyCode>(keys);
 		}
-		internal static void EndFrame() { mouseDown = false; }
+		internal static void EndFrame() { mouseDown = false; keysDown.Clear(); }
 	}
 
 	public static class Screen

@@ -135,7 +135,7 @@ public class MenuTests
 		Game.Do("level 1");
 		Game.Do("key Menu");
 		Assert.Equal(State.LEVEL_SELECTION_SCREEN, Gui.guiState);
-		Game.Do("key Escape");
+		Game.Do("key Escape 0.3");
 		Assert.Equal(State.TITLE_SCREEN, Gui.guiState);
 		Assert.False(EngineLoop.quitRequested);
 		Game.Do("key Escape");
