@@ -173,9 +173,11 @@ public class WallBreaker_Level_GuiManager : MonoBehaviour_CustomBase {
 	//----------------------------------------------------------------------------------------------
 
 	private void AdaptToNewGameState(  WallBreaker_Level_GameManager.GameState newGameState ) {
-		// Every game state change first clears the screens; WAITING_FOR_START_GAME then leaves the
+		// Every game state change first clears the screens and the GUI state, so a new state that
+		// maps to the same GUI state shows its screen again; WAITING_FOR_START_GAME then leaves the
 		// GUI with nothing shown.
 		Hide();
+		_guiState = Level_GUI_State.NONE;
 		
 		switch ( newGameState ) {
 			case WallBreaker_Level_GameManager.GameState.WAITING_FOR_START_GAME:
