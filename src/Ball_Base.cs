@@ -482,7 +482,7 @@ public class Ball_Base : MonoBehaviour_CustomBase, ISporeCollector
 				// The normal points from this ball to the other. Both balls bounce only when the
 				// other is moving back toward this one, which stops a pair from re-bouncing each
 				// frame while they still overlap.
-				Vector3 normalReflectPlan = collidingBall._transform.localPosition - _transform.localPosition;
+				Vector3 normalReflectPlan = collidingBall._transform.position - _transform.position;
 
 				float test = Vector3.Dot(collidingBall.velocityDirection,normalReflectPlan);
 				if(test<0)

@@ -43,7 +43,7 @@ public class Brick_Sticky : Brick_Base
         {
             newDir = ( ballPos - ( ( -normalXYPlan * xSize / 2f ) + objectPos ) ).normalized;
         }
-        else if( distFromXZPlan >= zSize / 2f )
+        else if( distFromXZPlan >= 0f )
         {
             newDir = _transform.TransformDirection( Vector3.forward );
         }

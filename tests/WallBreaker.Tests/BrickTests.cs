@@ -44,6 +44,14 @@ public class BrickTests
 		brick.OnTriggerEnter(ball.GetComponent<Collider>());
 	}
 
+	/// <summary>The same against another ball's trigger.</summary>
+	static void Touch(Ball_Base held, Ball_Base ball, Vector3 offset, Vector3 dir)
+	{
+		ball.transform.position = held.transform.position + offset;
+		ball.velocityDirection = dir;
+		held.OnBallTriggerEnter(ball.GetComponent<Collider>());
+	}
+
 	/// <summary>Parks the ball where no brick or element reaches it.</summary>
 	static void Park(Ball_Base ball)
 	{
@@ -323,12 +331,19 @@ public class BrickTests
 		Ball_Base first = Ball(0), second = Ball(1);
 		Hit(brick, first, -1.6f, 0.3f);
 		Assert.Equal(Ball_Base.InfluenceType.STICKY, first.currentInfluence);
+		// A ball meeting the held one bounces back along the line between their centres.
+		Touch(first, second, -Inward(brick) * 0.3f, Inward(brick));
+		Near(-Inward(brick), second.velocityDirection);
 		Hit(brick, second, 1.6f, 0.3f);
 		Assert.Equal(Ball_Base.InfluenceType.NONE, second.currentInfluence);
 		Near(Inward(brick), second.velocityDirection);
 		Tap();
 		Assert.Equal(Ball_Base.InfluenceType.NONE, first.currentInfluence);
 		Near(-Inward(brick), first.velocityDirection);
+		// Held with its centre in the inner half of the depth, it leaves by the inner face.
+		Touch(brick, first, Inward(brick) * 0.1f, -Inward(brick));
+		Tap();
+		Near(Inward(brick), first.velocityDirection);
 		Vector3 along = brick.transform.TransformDirection(1f, 0f, 0f);
 		Touch(brick, first, along * 1.5f, -along);
 		Tap();
