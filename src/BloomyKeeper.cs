@@ -158,25 +158,25 @@ public class BloomyKeeper : LevelElement, IBloomAble
 
             if (keeperGraphics != null)
             {
+                // Animated scale
+                // Animate a disk scale from 1 to animatedScaleOffset by changing local scale
+                float targetAnimatedScale = 1f;
+                if (animationTime < rotationSpeedTransitionDuration)
+                {
+                    // Target scale goes from 1 + offset down to 1 at the start, and back up at
+                    // the end. Example: offset 2.5 at 1 of 2 s gives 2.25.
+                    targetAnimatedScale = 1.0f + animatedScaleOffset * (1.0f - (animationTime / rotationSpeedTransitionDuration));
+                }
+                else if (animationTime > (effectDuration - rotationSpeedTransitionDuration))
+                {
+                    targetAnimatedScale = 1.0f + animatedScaleOffset * (1.0f - ((effectDuration - animationTime) / rotationSpeedTransitionDuration));
+                }
+                // Eased towards the target so the scale follows smoothly rather than jumping.
+                animatedScale = Mathf.Lerp(animatedScale, targetAnimatedScale, Time.deltaTime * animatedScaleLerp);
+                keeperGraphics._transform.localScale = new Vector3(ellipseRatio * animatedScale, 1.0f, animatedScale * 1);
+
                 for (int i = 0; i < keeperGraphics._renderers.Length; i++)
                 {
-                    // Animated scale
-                    // Animate a disk scale from 1 to animatedScaleOffset by changing local scale
-                    float targetAnimatedScale = 1f;
-                    if (animationTime < rotationSpeedTransitionDuration)
-                    {
-                        // Target scale goes from 1 + offset down to 1 at the start, and back up at
-                        // the end. Example: offset 2.5 at 1 of 2 s gives 2.25.
-                        targetAnimatedScale = 1.0f + animatedScaleOffset * (1.0f - (animationTime / rotationSpeedTransitionDuration));
-                    }
-                    else if (animationTime > (effectDuration - rotationSpeedTransitionDuration))
-                    {
-                        targetAnimatedScale = 1.0f + animatedScaleOffset * (1.0f - ((effectDuration - animationTime) / rotationSpeedTransitionDuration));
-                    }
-                    // Eased towards the target so the scale follows smoothly rather than jumping.
-                    animatedScale = Mathf.Lerp(animatedScale, targetAnimatedScale, Time.deltaTime * animatedScaleLerp);
-                    keeperGraphics._transform.localScale = new Vector3(ellipseRatio * animatedScale, 1.0f, animatedScale * 1);
-
                     // Renderers without an entry in materialRotationSpeed keep a still texture.
                     if (i < materialRotationSpeed.Length)
                     {
