@@ -63,9 +63,9 @@ public class ScreenOrientationKeeper : MonoBehaviour_CustomBase {
 
 		// Only acts when a scene-level script has handed control back through this flag.
 		if(shouldForceScreenOrientation) {
-			// Flat or unknown readings cancel forcing; an allowed upright or landscape reading
-			// locks the screen to match it.
-			switch(Input.deviceOrientation) {
+			// The remembered orientation is forced, so a device lying flat keeps it; with none
+			// remembered yet (Unknown) forcing is cancelled.
+			switch(lastDeviceOrientationUsed) {
 					case DeviceOrientation.Unknown:
 						shouldForceScreenOrientation = false;
 						break;
