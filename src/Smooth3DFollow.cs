@@ -16,11 +16,12 @@ public class Smooth3DFollow : MonoBehaviour {
 		if (!target)
 			return;
 		
-		// The smoothed angle below is computed but never assigned, so rotation is left unchanged.
+		// Only the yaw eases toward the target's; x and z rotation are kept.
 		float wantedRotationAngle = target.eulerAngles.y;
 		float currentRotationAngle = _transform.eulerAngles.y;
 
 		currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
+		_transform.eulerAngles = new Vector3(_transform.eulerAngles.x, currentRotationAngle, _transform.eulerAngles.z);
 		
 		// x eases toward the target, y snaps to it, and z is kept as is.
 		_transform.position = new Vector3(
