@@ -169,7 +169,7 @@ public class BallMagnetizer : LevelElement
 			Ball_Base collidingBall = other.gameObject.GetComponentInChildren<Ball_Base>();
 			if( DebugHelper.AssertNotNull( collidingBall, "collidingBall", "Ball_Base", this ) )
 			{
-                Vector3 normal = collidingBall._transform.localPosition - _transform.localPosition;
+                Vector3 normal = collidingBall._transform.position - _transform.position;
                 // Bounces only when moving toward the centre, so a ball already leaving is not
                 // reflected twice.
                 if( Vector3.Dot( collidingBall.velocityDirection, normal ) < 0f )

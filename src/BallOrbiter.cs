@@ -353,7 +353,7 @@ public class BallOrbiter : LevelElement
 			Ball_Base collidingBall = other.gameObject.GetComponentInChildren<Ball_Base>();
 			if( DebugHelper.AssertNotNull( collidingBall, "collidingBall", "Ball_Base", this ) )
 			{
-                Vector3 normal = collidingBall._transform.localPosition - _transform.localPosition;
+                Vector3 normal = collidingBall._transform.position - _transform.position;
                 if( Vector3.Dot( collidingBall.velocityDirection, normal ) < 0f )
                 {
                     collidingBall.BounceOnNormal( normal );

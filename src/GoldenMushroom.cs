@@ -66,13 +66,12 @@ public class GoldenMushroom : LevelElement
         {
             if (collidingBall != null)
             {
-                Vector3 normal = collidingBall._transform.localPosition - _transform.localPosition;
+                Vector3 normal = collidingBall._transform.position - _transform.position;
                 // Only a ball moving towards the centre counts; a ball already leaving passes
                 // through without scoring.
                 if (Vector3.Dot(collidingBall.velocityDirection, normal) < 0f)
                 {
-                    // Normal is from the mushroom centre to the ball, built from local positions,
-                    // so both must share a parent.
+                    // Normal is from the mushroom centre to the ball, in world space.
                     collidingBall.BounceOnNormal(normal, false);
 
                     if (!String.IsNullOrEmpty(collisionParticlesPrefabCode))

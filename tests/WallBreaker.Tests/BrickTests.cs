@@ -348,6 +348,13 @@ public class BrickTests
 		Touch(brick, first, along * 1.5f, -along);
 		Tap();
 		Near(along, first.velocityDirection);
+		// A held ball that meets the golden mushroom bounces off it too.
+		Hit(brick, first, -1.6f, 0.3f);
+		GoldenMushroom mushroom = Game.Find<GoldenMushroom>();
+		first.transform.position = mushroom.transform.position - Vector3.forward * 0.5f;
+		first.velocityDirection = Vector3.forward;
+		mushroom.OnTriggerEnter(first.GetComponent<Collider>());
+		Near(-Vector3.forward, first.velocityDirection);
 		Game.NoExceptions();
 	}
 }
