@@ -36,8 +36,8 @@ namespace UnityEngine
 		}
 
 		public static void SetMouse(Vector3 position, bool held, int button = 0) { Input.mouse = position; Input.mouseHeld = held; Input.mouseButton = button; }
-		/// <summary>A release is seen at once, so the next press is a new GetKeyDown even with no frame between.</summary>
-		public static void SetKey(KeyCode key, bool held) { if (held) Input.keys.Add(key); else { Input.keys.Remove(key); Input.keysPrev.Remove(key); } }
+		/// <summary>A key not already held counts as pressed (GetKeyDown) on the next frame.</summary>
+		public static void SetKey(KeyCode key, bool held) { if (!held) Input.keys.Remove(key); else if (Input.keys.Add(key)) Input.keysPressed.Add(key); }
 		public static void SetTouches(params Touch[] touches) { Input.touchList = touches ?? new Touch[0]; }
 		public static void SetDeviceOrientation(DeviceOrientation o) { Input.deviceOrientation = o; }
 		public static void SetScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
@@ -56,7 +56,7 @@ namespace UnityEngine
 			logs.Clear(); exceptions.Clear(); guiDrawn.Clear(); glDrawn.Clear(); openedURLs.Clear(); quitRequested = false;
 			Time.t = Time.ut = 0; Time.dt = Time.udt = 0; Time.frameCount = 0; Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f; frameTime = 1f / 30f;
 			Input.mouse = Vector3.zero; Input.mouseHeld = Input.mousePrev = Input.mouseDown = false; Input.mouseButton = 0;
-			Input.keys.Clear(); Input.keysPrev.Clear(); Input.EndFrame(); Input.touchList = new Touch[0]; Input.deviceOrientation = DeviceOrientation.Unknown;
+			Input.keys.Clear(); Input.keysPressed.Clear(); Input.EndFrame(); Input.touchList = new Touch[0]; Input.deviceOrientation = DeviceOrientation.Unknown;
 			Screen.width = 1024; Screen.height = 768; Screen.orientation = ScreenOrientation.Portrait; Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			Screen.autorotateToPortrait = Screen.autorotateToPortraitUpsideDown = Screen.autorotateToLandscapeLeft = Screen.autorotateToLandscapeRight = true;
 			Application.loadedLevelName = "";

@@ -34,7 +34,7 @@ namespace UnityEngine
 		internal static Vector3 mouse;
 		internal static bool mouseHeld, mousePrev, mouseDown;
 		internal static int mouseButton;
-		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		internal static Touch[] touchList = new Touch[0];
 
 		public static Vector3 mousePosition { get { return mouse; } }
@@ -49,7 +49,7 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			mouseDown = mouseHeld && !mousePrev; mousePrev = mouseHeld;
-			keysDown = new HashSet<KeyCode>(keys); keysDown.ExceptWith(keysPrev); keysPrev = new HashSet<KeyCode>(keys);
+			keysDown = keysPressed; keysPressed = new HashSet<KeyCode>();
 		}
 		internal static void EndFrame() { mouseDown = false; keysDown.Clear(); }
 	}
