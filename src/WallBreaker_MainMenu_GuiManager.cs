@@ -479,7 +479,7 @@ public class WallBreaker_MainMenu_GuiManager : MonoBehaviour_CustomBase {
 				
 				// The full path ends at the last level. For example, 10 levels with spacing 200
 				// give a length of (10 - 1) * 200 = 1800.
-				mapSmoothTextured2DPath.BuildPathMesh ((float) (((float) WallBreaker_LevelsManager.manager.levels.Count - 1)* (float) spaceBetweenLevelButtons));
+				mapSmoothTextured2DPath.BuildPathMesh (((float) WallBreaker_LevelsManager.manager.levels.Count - 1)* spaceBetweenLevelButtons);
 				
 				// Stays -1 when no level is finished, and then the green path is hidden entirely.
 				if (lastLevelIndexAlreadyFinished >= 0) {
@@ -487,7 +487,7 @@ public class WallBreaker_MainMenu_GuiManager : MonoBehaviour_CustomBase {
 					// The green path reaches one level past the last finished one, capped at the
 					// final level. With 10 levels and level 3 finished, it is 4 * 200 = 800. With
 					// level 9 finished, min(10, 9) * 200 = 1800.
-					mapSmoothTextured2DPathGreen.BuildPathMesh ((float) (((float) Mathf.Min (lastLevelIndexAlreadyFinished + 1, WallBreaker_LevelsManager.manager.levels.Count - 1)) * (float) spaceBetweenLevelButtons));
+					mapSmoothTextured2DPathGreen.BuildPathMesh (Mathf.Min (lastLevelIndexAlreadyFinished + 1, WallBreaker_LevelsManager.manager.levels.Count - 1) * spaceBetweenLevelButtons);
 				} else {
 					mapSmoothTextured2DPathGreen.gameObject.SetActive (false);
 				}

@@ -20,7 +20,7 @@ public class WallBreaker_TutorialManager : MonoBehaviour {
 
 		for(int i = 0;i < tutorialslist.Length; ++i)
 		{
-			SetTutorial((TutorialID)(int)System.Enum.Parse(typeof(TutorialID), tutorialslist[i]));
+			SetTutorial((TutorialID)System.Enum.Parse(typeof(TutorialID), tutorialslist[i]));
 		}
 	}
 
@@ -31,7 +31,7 @@ public class WallBreaker_TutorialManager : MonoBehaviour {
 		
 		for(int i = 0;i < tutorialslist.Length; ++i)
 		{
-			TutorialID t = (TutorialID)(int)System.Enum.Parse(typeof(TutorialID), tutorialslist[i]);
+			TutorialID t = (TutorialID)System.Enum.Parse(typeof(TutorialID), tutorialslist[i]);
 			Debug.Log(t.ToString() + " : " + HasTutorialBeenPassed(t));
 		}
 	}
