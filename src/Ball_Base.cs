@@ -484,8 +484,7 @@ public class Ball_Base : MonoBehaviour_CustomBase, ISporeCollector
 				// frame while they still overlap.
 				Vector3 normalReflectPlan = collidingBall._transform.position - _transform.position;
 
-				float test = Vector3.Dot(collidingBall.velocityDirection,normalReflectPlan);
-				if(test<0)
+				if(Vector3.Dot(collidingBall.velocityDirection,normalReflectPlan)<0)
 				{
 					collidingBall.BounceOnNormal(normalReflectPlan,false);
 					collidingBall.HitStopCombo();

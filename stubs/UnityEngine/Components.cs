@@ -234,8 +234,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			states.RemoveAll(s => s.name == newName);
-			var st = new AnimationState(clip, newName);
-			states.Add(st);
+			states.Add(new AnimationState(clip, newName));
 		}
 
 		public bool Play(string animation)
