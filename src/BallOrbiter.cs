@@ -303,14 +303,14 @@ public class BallOrbiter : LevelElement
 		// step.
 		if( ( ! catchOrbitalBallsOnlyWhenLeaving ) || ( curDiffDistance < nextDiffDistance ) )
 		{
-			Vector3 filterQuaternionAxis = curDiffPos / curDiffDistance;
-			Vector3 filterQuaternionAngle = Vector3.Cross( filterQuaternionAxis, ball.velocityDirection );
+			Vector3 curDiffDirection = curDiffPos / curDiffDistance;
+			Vector3 filterQuaternionAxis = Vector3.Cross( curDiffDirection, ball.velocityDirection );
 			// Rotates the offset around the orbit normal by arc angle step over radius, so the
 			// ball travels the same distance along a circle. Example: step 0.2 at radius 2 gives
 			// 0.1 rad, about 5.7 degrees.
-			Quaternion filterQuaternion = Quaternion.AngleAxis( stepValue / curDiffDistance * Mathf.Rad2Deg, filterQuaternionAngle );
+			Quaternion filterQuaternion = Quaternion.AngleAxis( stepValue / curDiffDistance * Mathf.Rad2Deg, filterQuaternionAxis );
 			
-			Vector3 newVelocityDirection = Vector3.Cross( filterQuaternionAngle, filterQuaternionAxis ).normalized;
+			Vector3 newVelocityDirection = Vector3.Cross( filterQuaternionAxis, curDiffDirection ).normalized;
 			// A ball moving straight at the centre gives a zero cross product; its old direction
 			// is kept then.
 			if( newVelocityDirection != Vector3.zero )

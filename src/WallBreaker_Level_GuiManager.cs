@@ -405,11 +405,11 @@ public class WallBreaker_Level_GuiManager : MonoBehaviour_CustomBase {
 		}
 		
 		if ( dteltaValue != 0 &&  livesIncreaseSpawnPlaceholder != null ) {
-			GameObject scoreObject = GameObjectPoolManager.manager.CreateNewInstanceOf( livesIncreaseCode,Vector3.zero,Vector3.zero,Vector3.one, livesIncreaseSpawnPlaceholder);
+			GameObject livesObject = GameObjectPoolManager.manager.CreateNewInstanceOf( livesIncreaseCode,Vector3.zero,Vector3.zero,Vector3.one, livesIncreaseSpawnPlaceholder);
 			
-			UILabel labelScore = scoreObject.GetComponentInChildren<UILabel>();
-			if( labelScore != null ) {
-				labelScore.text = dteltaValue > 0 ?  "+"+dteltaValue.ToString() : dteltaValue.ToString() ;
+			UILabel labelLives = livesObject.GetComponentInChildren<UILabel>();
+			if( labelLives != null ) {
+				labelLives.text = dteltaValue > 0 ?  "+"+dteltaValue.ToString() : dteltaValue.ToString() ;
 			}
 		}
 	}
