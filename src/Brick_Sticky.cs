@@ -23,27 +23,27 @@ public class Brick_Sticky : Brick_Base
 	void IBallInfluence.RemoveBallUnderInfluence( Ball_Base ball )
 	{
         // Direction Rebond
-        Vector3 normalXZPlan = _transform.TransformDirection( 0f, 0f, 1f );
+        Vector3 normalXYPlan = _transform.TransformDirection( 0f, 0f, 1f );
         // Local X axis; the side faces are found by projecting the ball offset on it.
-        Vector3 normalXYPlan = _transform.TransformDirection( 1f, 0f, 0f );
+        Vector3 normalYZPlan = _transform.TransformDirection( 1f, 0f, 0f );
         Vector3 objectPos = _transform.position;
         Vector3 ballPos = stickedBall._transform.position;
         Vector3 localBallPos = ballPos - objectPos;
-        float distFromXZPlan = Vector3.Dot( normalXZPlan, localBallPos );
         float distFromXYPlan = Vector3.Dot( normalXYPlan, localBallPos );
+        float distFromYZPlan = Vector3.Dot( normalYZPlan, localBallPos );
         
         Vector3 newDir = Vector3.zero;
         // Beyond the half width on either side, the ball leaves radially from the side edge
         // centre, so a ball near a corner gets a diagonal direction.
-        if( distFromXYPlan > xSize / 2f )
+        if( distFromYZPlan > xSize / 2f )
         {
-            newDir = ( ballPos - ( ( normalXYPlan * xSize / 2f ) + objectPos ) ).normalized;
+            newDir = ( ballPos - ( ( normalYZPlan * xSize / 2f ) + objectPos ) ).normalized;
         }
-        else if( distFromXYPlan < -xSize / 2f )
+        else if( distFromYZPlan < -xSize / 2f )
         {
-            newDir = ( ballPos - ( ( -normalXYPlan * xSize / 2f ) + objectPos ) ).normalized;
+            newDir = ( ballPos - ( ( -normalYZPlan * xSize / 2f ) + objectPos ) ).normalized;
         }
-        else if( distFromXZPlan >= 0f )
+        else if( distFromXYPlan >= 0f )
         {
             newDir = _transform.TransformDirection( Vector3.forward );
         }
